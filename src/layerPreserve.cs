@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class layerPreserve : MonoBehaviour {
+
+	public string layerString;
+
+}
