@@ -877,7 +877,7 @@ public class EnemyMoves : MonoBehaviour
                 }
             }
 
-            if (mainState == "EngageEnemy")
+            if (mainState == "EngageTarget")
             {
                 if (!enemySpy)
                 {

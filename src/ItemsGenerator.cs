@@ -14,7 +14,9 @@ public class ItemsGenerator : MonoBehaviour
 
     private void Awake()
     {
-
+        mGen = GetComponent<MapGenerator>();
+        CreateWalls();
+        AddItems();
     }
 
     void ChangeWallTexture(GameObject wallObject, string biome)
@@ -727,6 +729,7 @@ public class ItemsGenerator : MonoBehaviour
         }
         
         player = Instantiate(playerObject, mGen.physVector(mGen.mainStart), Quaternion.Euler(0, 0, 0));
+        GetComponent<Database>().player = player;
         player.GetComponent<PlayerMoves>().focusSign = mGen.focusSign;
         player.GetComponent<PlayerMoves>().f2 = mGen.f2;
         player.GetComponent<UnityEngine.AI.NavMeshAgent>().nextPosition = player.transform.position;

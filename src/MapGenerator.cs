@@ -31,6 +31,11 @@ public class MapGenerator : MonoBehaviour
 
     void Awake()
     {
+        InstantiateArrays();
+        Rooms();
+        BasicWalls();
+        BasicDoorways();
+        ExpandedWalls();
     }
 
     void InstantiateArrays()

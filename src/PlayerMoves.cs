@@ -85,6 +85,7 @@ public class PlayerMoves : MonoBehaviour
 
 	void Update()
     {
+		playerLevel = transform.position.y < 8 ? 0 : transform.position.y < 15 ? 1 : transform.position.y < 22 ? 2 : 3;
 		CameraMove();	
 
 		if (mMent.hp > 0)

@@ -1,0 +1,345 @@
+// Stand-in for the game engine's physics (not the engine's code): box and sphere colliders with
+// world bounds, raycasts, trigger and collision messages, and plain rigidbody motion.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
+    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+
+    public struct LayerMask
+    {
+        public int value;
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+        public static int NameToLayer(string layerName) { return Array.IndexOf(Layers.Names, layerName); }
+        public static string LayerToName(int layer) { return layer >= 0 && layer < Layers.Names.Length ? Layers.Names[layer] : ""; }
+        public static int GetMask(params string[] names) { int m = 0; foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
+    }
+
+    // The project's layer names, read from its settings file (ProjectSettings/TagManager.asset).
+    internal static class Layers
+    {
+        static string[] names;
+        internal static string[] Names => names ?? (names = Load());
+        static string[] Load()
+        {
+            string path = System.IO.Path.Combine(AppContext.BaseDirectory, "ProjectSettings", "TagManager.asset");
+            List<string> list = new List<string>();
+            bool inLayers = false;
+            foreach (string line in System.IO.File.ReadAllLines(path))
+            {
+                string t = line.Trim();
+                if (t == "layers:") { inLayers = true; continue; }
+                if (inLayers && t.StartsWith("-")) list.Add(t.Substring(1).Trim());
+                else if (inLayers && t.Length > 0) inLayers = false;
+            }
+            return list.ToArray();
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public float distance { get; set; }
+        public Collider collider { get; set; }
+        public Transform transform => collider == null ? null : collider.transform;
+        public Rigidbody rigidbody => collider == null ? null : collider.attachedRigidbody;
+    }
+
+    public struct ContactPoint
+    {
+        public Vector3 point { get; set; }
+        public Vector3 normal { get; set; }
+        public Collider thisCollider { get; set; }
+        public Collider otherCollider { get; set; }
+    }
+
+    public class Collision
+    {
+        internal ContactPoint[] contactPoints;
+        public Collider collider { get; internal set; }
+        public GameObject gameObject => collider.gameObject;
+        public Transform transform => collider.transform;
+        public Rigidbody rigidbody => collider.attachedRigidbody;
+        public Vector3 relativeVelocity { get; internal set; }
+        public ContactPoint[] contacts => contactPoints;
+        public int contactCount => contactPoints.Length;
+        public ContactPoint GetContact(int index) { return contactPoints[index]; }
+    }
+
+    public abstract class Collider : Component
+    {
+        public bool enabled = true;
+        public bool isTrigger;
+        public Rigidbody attachedRigidbody { get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r) return r; } return null; } }
+        public abstract Bounds bounds { get; }
+        [NoCopy] Bounds cachedBounds;
+        [NoCopy] int boundsVersion = -1;
+        // The bounds, kept while the transform has not moved.
+        internal Bounds WorldBounds
+        {
+            get
+            {
+                if (transform.Cached && transform.version == boundsVersion) return cachedBounds;
+                cachedBounds = bounds;
+                boundsVersion = transform.version;
+                return cachedBounds;
+            }
+        }
+        internal virtual bool Raycast(Ray ray, float maxDistance, out float distance, out Vector3 normal)
+        {
+            Bounds b = WorldBounds;
+            normal = Vector3.zero;
+            if (!b.IntersectRay(ray, out distance) || distance > maxDistance || b.Contains(ray.origin)) return false;
+            Vector3 p = ray.GetPoint(distance) - b.center, e = b.extents;
+            float nx = Mathf.Abs(p.x) / Mathf.Max(e.x, 1e-6f), ny = Mathf.Abs(p.y) / Mathf.Max(e.y, 1e-6f), nz = Mathf.Abs(p.z) / Mathf.Max(e.z, 1e-6f);
+            if (nx >= ny && nx >= nz) normal = new Vector3(Mathf.Sign(p.x), 0, 0);
+            else if (ny >= nz) normal = new Vector3(0, Mathf.Sign(p.y), 0);
+            else normal = new Vector3(0, 0, Mathf.Sign(p.z));
+            return true;
+        }
+        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center;
+        public Vector3 size = Vector3.one;
+        // The world bounds enclose the box turned and scaled as its transform is.
+        public override Bounds bounds
+        {
+            get
+            {
+                Bounds b = new Bounds(transform.TransformPoint(center), Vector3.zero);
+                for (int i = 0; i < 8; i++)
+                    b.Encapsulate(transform.TransformPoint(center + Vector3.Scale(size * 0.5f, new Vector3((i & 1) == 0 ? -1 : 1, (i & 2) == 0 ? -1 : 1, (i & 4) == 0 ? -1 : 1))));
+                return b;
+            }
+        }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center;
+        public float radius = 0.5f;
+        float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)); } }
+        public override Bounds bounds => new Bounds(transform.TransformPoint(center), Vector3.one * (2 * WorldRadius));
+        internal override bool Raycast(Ray ray, float maxDistance, out float distance, out Vector3 normal)
+        {
+            Vector3 c = transform.TransformPoint(center), oc = ray.origin - c;
+            float r = WorldRadius, b = Vector3.Dot(oc, ray.direction), q = oc.sqrMagnitude - r * r, disc = b * b - q;
+            distance = -b - Mathf.Sqrt(Mathf.Max(disc, 0));
+            normal = (ray.GetPoint(distance) - c).normalized;
+            return q > 0 && disc >= 0 && distance >= 0 && distance <= maxDistance;
+        }
+    }
+
+    public class MeshCollider : BoxCollider { public bool convex; }
+    public class CapsuleCollider : BoxCollider { public float radius = 0.5f; public float height = 2f; }
+
+    public class Rigidbody : Component
+    {
+        public Vector3 velocity;
+        public Vector3 angularVelocity;
+        public float mass = 1f;
+        public float drag;
+        public float angularDrag = 0.05f;
+        public bool useGravity = true;
+        public bool isKinematic;
+        public RigidbodyConstraints constraints;
+        public Vector3 position { get { return transform.position; } set { transform.position = value; } }
+        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
+        public void MovePosition(Vector3 p) { transform.position = p; }
+
+        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
+        {
+            if (isKinematic) return;
+            switch (mode)
+            {
+                case ForceMode.Force: velocity += force / mass * Time.fixedDeltaTime; break;
+                case ForceMode.Acceleration: velocity += force * Time.fixedDeltaTime; break;
+                case ForceMode.Impulse: velocity += force / mass; break;
+                default: velocity += force; break;
+            }
+        }
+        public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
+        public void WakeUp() { }
+        public void Sleep() { velocity = Vector3.zero; }
+    }
+
+    public class Joint : Component
+    {
+        public Rigidbody connectedBody;
+        public Vector3 anchor;
+        public Vector3 currentForce;
+        public Vector3 currentTorque;
+    }
+    public struct JointMotor { public float targetVelocity; public float force; public bool freeSpin; }
+    public class HingeJoint : Joint { public JointMotor motor; public bool useMotor; public Vector3 axis = Vector3.right; }
+    public class SpringJoint : Joint { public float spring = 10f; public float damper = 0.2f; }
+
+    public static class Physics
+    {
+        public const int DefaultRaycastLayers = ~4;
+        public const int AllLayers = ~0;
+        public static Vector3 gravity = new Vector3(0, -9.81f, 0);
+        const float Skin = 0.02f;
+        static readonly HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+        static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+        internal static void ResetWorld() { ignored.Clear(); touching.Clear(); }
+
+        public static void IgnoreCollision(Collider a, Collider b, bool ignore = true)
+        {
+            if (!a || !b) return;
+            if (ignore) { ignored.Add((a, b)); ignored.Add((b, a)); }
+            else { ignored.Remove((a, b)); ignored.Remove((b, a)); }
+        }
+        public static bool GetIgnoreCollision(Collider a, Collider b) { return ignored.Contains((a, b)); }
+
+        static IEnumerable<Collider> Active() { return Host.Live<Collider>().Where(c => c.enabled); }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        { return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask, q); }
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, q); }
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        { return Raycast(ray, out RaycastHit _, maxDistance, layerMask); }
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            hitInfo = default(RaycastHit);
+            float best = float.MaxValue;
+            if (ray.direction == Vector3.zero) return false;
+            foreach (Collider c in Active())
+            {
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || (c.isTrigger && q == QueryTriggerInteraction.Ignore)) continue;
+                if (c.Raycast(ray, maxDistance, out float d, out Vector3 n) && d < best)
+                {
+                    best = d;
+                    hitInfo = new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = c };
+                }
+            }
+            return best < float.MaxValue;
+        }
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            List<RaycastHit> hits = new List<RaycastHit>();
+            foreach (Collider c in Active())
+                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, maxDistance, out float d, out Vector3 n))
+                    hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = c });
+            return hits.ToArray();
+        }
+
+        public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            return OverlapSphere(position, radius, layerMask, q).Length > 0;
+        }
+        public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
+        {
+            return Active().Where(c => (layerMask & (1 << c.gameObject.layer)) != 0 && !(c.isTrigger && q == QueryTriggerInteraction.Ignore)
+                && c.WorldBounds.SqrDistance(position) <= radius * radius).ToArray();
+        }
+
+        // One fixed step: bodies move, then overlapping pairs get their trigger and collision messages.
+        internal static void Step(float dt)
+        {
+            List<Collider> colliders = Active().ToList();
+            foreach (Rigidbody body in Host.Live<Rigidbody>())
+            {
+                if (body.isKinematic) continue;
+                if (body.useGravity) body.velocity += gravity * dt;
+                body.velocity *= 1f / (1f + body.drag * dt);
+                Move(body, colliders, dt);
+            }
+            HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            foreach (Collider a in colliders)
+            {
+                Rigidbody ra = a.attachedRigidbody;
+                if (ra == null) continue;
+                Bounds ba = a.WorldBounds;
+                ba.Expand(Skin * 2);
+                foreach (Collider b in colliders)
+                {
+                    if (a == b || ignored.Contains((a, b))) continue;
+                    Rigidbody rb = b.attachedRigidbody;
+                    if (rb == ra) continue;
+                    if (rb != null && now.Contains((b, a))) continue;
+                    if (ba.Intersects(b.WorldBounds)) now.Add((a, b));
+                }
+            }
+            foreach ((Collider a, Collider b) in now)
+            {
+                bool trigger = a.isTrigger || b.isTrigger;
+                bool fresh = !touching.Contains((a, b));
+                if (trigger) { Both(a, b, fresh ? "OnTriggerEnter" : "OnTriggerStay", null); }
+                else if (fresh) Both(a, b, "OnCollisionEnter", Contact(a, b));
+            }
+            foreach ((Collider a, Collider b) in touching)
+                if (!now.Contains((a, b)) && (a.isTrigger || b.isTrigger) && a && b) Both(a, b, "OnTriggerExit", null);
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static (Collision, Collision) Contact(Collider a, Collider b)
+        {
+            Bounds ba = a.WorldBounds, bb = b.WorldBounds;
+            Vector3 point = bb.ClosestPoint(ba.center);
+            Vector3 normal = (ba.center - point).normalized;
+            if (normal == Vector3.zero) normal = Vector3.up;
+            Vector3 va = a.attachedRigidbody ? a.attachedRigidbody.velocity : Vector3.zero;
+            Vector3 vb = b.attachedRigidbody ? b.attachedRigidbody.velocity : Vector3.zero;
+            Collision forA = new Collision { collider = b, relativeVelocity = vb - va, contactPoints = new[] { new ContactPoint { point = point, normal = normal, thisCollider = a, otherCollider = b } } };
+            Collision forB = new Collision { collider = a, relativeVelocity = va - vb, contactPoints = new[] { new ContactPoint { point = point, normal = -normal, thisCollider = b, otherCollider = a } } };
+            return (forA, forB);
+        }
+
+        static void Both(Collider a, Collider b, string message, (Collision, Collision)? collisions)
+        {
+            Deliver(a, message, collisions.HasValue ? (object)collisions.Value.Item1 : b);
+            Deliver(b, message, collisions.HasValue ? (object)collisions.Value.Item2 : a);
+        }
+
+        static void Deliver(Collider self, string message, object arg)
+        {
+            Host.SendMessage(self.gameObject, message, arg);
+            Rigidbody body = self.attachedRigidbody;
+            if (body != null && body.gameObject != self.gameObject) Host.SendMessage(body.gameObject, message, arg);
+        }
+
+        // Moves a body by its velocity one axis at a time, stopping flush at the non-trigger
+        // colliders of other objects that it would move into.
+        static void Move(Rigidbody body, List<Collider> colliders, float dt)
+        {
+            Collider own = body.GetComponent<Collider>();
+            Vector3 delta = body.velocity * dt;
+            if (own == null || !own.enabled || own.isTrigger) { body.transform.position += delta; return; }
+            Transform root = body.transform.root;
+            for (int axis = 0; axis < 3; axis++)
+            {
+                float d = delta[axis];
+                if (d == 0) continue;
+                Bounds a = own.WorldBounds;
+                bool blocked = false;
+                foreach (Collider c in colliders)
+                {
+                    if (c == own || c.isTrigger || c.transform.root == root || ignored.Contains((own, c))) continue;
+                    Bounds b = c.WorldBounds;
+                    if (!Overlap(a, b, (axis + 1) % 3) || !Overlap(a, b, (axis + 2) % 3)) continue;
+                    if (d > 0 && a.max[axis] <= b.min[axis] + Skin && a.max[axis] + d > b.min[axis]) { d = Mathf.Max(0, b.min[axis] - a.max[axis]); blocked = true; }
+                    if (d < 0 && a.min[axis] >= b.max[axis] - Skin && a.min[axis] + d < b.max[axis]) { d = Mathf.Min(0, b.max[axis] - a.min[axis]); blocked = true; }
+                }
+                Vector3 step = Vector3.zero;
+                step[axis] = d;
+                body.transform.position += step;
+                if (blocked) { Vector3 v = body.velocity; v[axis] = 0; body.velocity = v; }
+            }
+        }
+
+        static bool Overlap(Bounds a, Bounds b, int axis) { return a.min[axis] < b.max[axis] && a.max[axis] > b.min[axis]; }
+    }
+}
