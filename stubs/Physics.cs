@@ -256,20 +256,22 @@ namespace UnityEngine
                 body.velocity *= 1f / (1f + body.drag * dt);
                 Move(body, colliders, dt);
             }
+            Grid grid = new Grid(colliders);
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
-            foreach (Collider a in colliders)
+            for (int i = 0; i < grid.count; i++)
             {
-                Rigidbody ra = a.attachedRigidbody;
+                Rigidbody ra = grid.bodies[i];
                 if (ra == null) continue;
-                Bounds ba = a.WorldBounds;
+                Collider a = grid.colliders[i];
+                Bounds ba = grid.bounds[i];
                 ba.Expand(Skin * 2);
-                foreach (Collider b in colliders)
+                foreach (int j in grid.Near(ba))
                 {
-                    if (a == b || ignored.Contains((a, b))) continue;
-                    Rigidbody rb = b.attachedRigidbody;
-                    if (rb == ra) continue;
+                    Collider b = grid.colliders[j];
+                    Rigidbody rb = grid.bodies[j];
+                    if (j == i || rb == ra || ignored.Contains((a, b))) continue;
                     if (rb != null && now.Contains((b, a))) continue;
-                    if (ba.Intersects(b.WorldBounds)) now.Add((a, b));
+                    if (ba.Intersects(grid.bounds[j])) now.Add((a, b));
                 }
             }
             foreach ((Collider a, Collider b) in now)
@@ -283,6 +285,56 @@ namespace UnityEngine
                 if (!now.Contains((a, b)) && (a.isTrigger || b.isTrigger) && a && b) Both(a, b, "OnTriggerExit", null);
             touching.Clear();
             touching.UnionWith(now);
+        }
+
+        // Colliders filed by the cells of a flat grid that their bounds cover.
+        class Grid
+        {
+            const float Cell = 8f;
+            internal readonly int count;
+            internal readonly Collider[] colliders;
+            internal readonly Rigidbody[] bodies;
+            internal readonly Bounds[] bounds;
+            readonly Dictionary<(int, int), List<int>> cells = new Dictionary<(int, int), List<int>>();
+            readonly List<int> huge = new List<int>();
+
+            internal Grid(List<Collider> list)
+            {
+                count = list.Count;
+                colliders = list.ToArray();
+                bodies = new Rigidbody[count];
+                bounds = new Bounds[count];
+                for (int i = 0; i < count; i++)
+                {
+                    bodies[i] = colliders[i].attachedRigidbody;
+                    bounds[i] = colliders[i].WorldBounds;
+                    (int x0, int z0, int x1, int z1) = Span(bounds[i]);
+                    if ((long)(x1 - x0 + 1) * (z1 - z0 + 1) > 64) { huge.Add(i); continue; }
+                    for (int x = x0; x <= x1; x++)
+                        for (int z = z0; z <= z1; z++)
+                        {
+                            if (!cells.TryGetValue((x, z), out List<int> cell)) cells[(x, z)] = cell = new List<int>();
+                            cell.Add(i);
+                        }
+                }
+            }
+
+            static (int, int, int, int) Span(Bounds b)
+            {
+                return (Index(b.min.x), Index(b.min.z), Index(b.max.x), Index(b.max.z));
+            }
+            static int Index(float v) { return (int)Mathf.Clamp(Mathf.Floor(v / Cell), -1e6f, 1e6f); }
+
+            internal IEnumerable<int> Near(Bounds b)
+            {
+                HashSet<int> found = new HashSet<int>(huge);
+                (int x0, int z0, int x1, int z1) = Span(b);
+                for (int x = x0; x <= x1 && (long)(x1 - x0 + 1) * (z1 - z0 + 1) <= 64; x++)
+                    for (int z = z0; z <= z1; z++)
+                        if (cells.TryGetValue((x, z), out List<int> cell)) found.UnionWith(cell);
+                if ((long)(x1 - x0 + 1) * (z1 - z0 + 1) > 64) for (int i = 0; i < count; i++) found.Add(i);
+                return found;
+            }
         }
 
         static (Collision, Collision) Contact(Collider a, Collider b)
