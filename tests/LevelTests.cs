@@ -29,4 +29,56 @@ public class LevelTests : GameTest
         Host.Run(5);
         NoScriptErrors();
     }
+
+    [Fact]
+    public void Job2_RandomMapGenSpawnsFloorsWallsAndDoorwaysOnStart()
+    {
+        GameObject floor = Host.Prefab("Floor"), wall = Host.Prefab("Wall");
+        GameObject gen = new GameObject("Generator");
+        RandomMapGen map = gen.AddComponent<RandomMapGen>();
+        map.floorPrefab = floor;
+        map.wallPrefab = wall;
+        Host.Run(1);
+
+        int size = map.mainSize, levels = map.mainLevels;
+        Assert.Equal(2, levels);
+        Assert.InRange(size, 7, 9);
+        Assert.Equal(size * size * levels, GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "Floor"));
+        int walls = GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "Wall");
+        int border = levels * 4 * size * 2;
+        int allEdges = border + levels * 2 * (size - 1) * size * 4;
+        // The outer border is always walled; the doorways leave some inner halves open.
+        Assert.InRange(walls, border + 1, allEdges - 1);
+        NoScriptErrors();
+    }
+
+    [Fact]
+    public void GeneratedRoomsStayInTheGridApartAndJoinedByDoorways()
+    {
+        scene = SampleScene.Build();
+        MapGenerator map = scene.ctrl.GetComponent<MapGenerator>();
+        int[,,] owner = new int[map.mainSize, map.mainLevels, map.mainSize];
+        for (int i = 0; i < map.roomsNumber; i++)
+        {
+            Assert.InRange(map.roomStart[i].x, 0, map.roomEnd[i].x);
+            Assert.InRange(map.roomStart[i].y, 0, map.roomEnd[i].y);
+            Assert.InRange(map.roomEnd[i].x, 0, map.mainSize - 1);
+            Assert.InRange(map.roomEnd[i].y, 0, map.mainSize - 1);
+            for (int x = map.roomStart[i].x; x <= map.roomEnd[i].x; x++)
+                for (int z = map.roomStart[i].y; z <= map.roomEnd[i].y; z++)
+                {
+                    Assert.True(owner[x, map.roomLevel[i], z] == 0, "rooms overlap at " + x + "," + z);
+                    owner[x, map.roomLevel[i], z] = i + 1;
+                    Assert.NotEqual(0, map.floorPresent[x, map.roomLevel[i], z]);
+                }
+        }
+        for (int i = 0; i < map.doorwayStart.Count; i++)
+        {
+            Vector3Int a = map.doorwayStart[i], b = map.doorwayEnd[i];
+            Assert.Equal(a.y, b.y);
+            Assert.Equal(1, Mathf.Abs(a.x - b.x) + Mathf.Abs(a.z - b.z));
+            Assert.NotEqual(0, map.floorPresent[a.x, a.y, a.z]);
+            Assert.NotEqual(0, map.floorPresent[b.x, b.y, b.z]);
+        }
+    }
 }
