@@ -32,12 +32,13 @@ namespace UnityEngine.AI
     public static class NavMesh
     {
         public const int AllAreas = -1;
-        // The top of the nearest non-trigger collider below the point, within maxDistance.
+        // The top of the nearest non-trigger collider below the point (or with the point on its top), within maxDistance.
+        const float OnSurface = 0.01f;
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = new Vector3(Mathf.Infinity, Mathf.Infinity, Mathf.Infinity) };
-            if (!Physics.Raycast(sourcePosition, Vector3.down, out RaycastHit ground, maxDistance, Physics.AllLayers, QueryTriggerInteraction.Ignore)) return false;
-            hit = new NavMeshHit { position = ground.point, normal = ground.normal, distance = ground.distance, hit = true };
+            if (!Physics.Raycast(sourcePosition + Vector3.up * OnSurface, Vector3.down, out RaycastHit ground, maxDistance + OnSurface, Physics.AllLayers, QueryTriggerInteraction.Ignore)) return false;
+            hit = new NavMeshHit { position = ground.point, normal = ground.normal, distance = Mathf.Max(0f, ground.distance - OnSurface), hit = true };
             return true;
         }
     }
@@ -134,7 +135,8 @@ namespace UnityEngine.AI
                 Vector3 to = target - before;
                 if (to.magnitude > stoppingDistance && to.magnitude > 1e-4f)
                 {
-                    float step = Mathf.Min(speed * dt, to.magnitude - stoppingDistance);
+                    // Like the engine's braking, the last step ends inside the stopping distance.
+                    float step = Mathf.Min(speed * dt, to.magnitude);
                     transform.position = before + to.normalized * step;
                     Vector3 flat = new Vector3(to.x, 0, to.z);
                     if (updateRotation && flat.sqrMagnitude > 1e-6f)
