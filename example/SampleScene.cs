@@ -247,7 +247,9 @@ public static class SampleScene
         db.bloodPlaneTexture = new[] { Blank(), Blank() };
         db.bloodPlaneTextureWall = new[] { Blank(), Blank() };
         int seen = ~((1 << LayerMask.NameToLayer("Hidden")) | (1 << 2));
-        db.bloodCheckLayers = seen; db.enemySeeExLayers = seen; db.friendSeeExLayers = seen;
+        // Blood is looked for under and behind an enemy, past its own hit boxes.
+        db.bloodCheckLayers = seen & ~(1 << LayerMask.NameToLayer("Enemy"));
+        db.enemySeeExLayers = seen; db.friendSeeExLayers = seen;
         db.bodySeeExLayers = seen; db.playerShootExLayers = seen; db.enemyShootExLayers = seen;
         Add<DPadButtons>(s.ctrl);
         return s;

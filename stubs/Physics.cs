@@ -365,7 +365,15 @@ namespace UnityEngine
 
         // Moves a body by its velocity one axis at a time, stopping flush at the non-trigger
         // colliders of other objects that it would move into.
+        // Non-kinematic bodies below it keep their world place, as the parts of a ragdoll do.
         static void Move(Rigidbody body, List<Collider> colliders, float dt)
+        {
+            List<(Transform, Vector3)> parts = body.GetComponentsInChildren<Rigidbody>().Where(r => r != body && !r.isKinematic).Select(r => (r.transform, r.transform.position)).ToList();
+            MoveAlone(body, colliders, dt);
+            foreach ((Transform t, Vector3 p) in parts) t.position = p;
+        }
+
+        static void MoveAlone(Rigidbody body, List<Collider> colliders, float dt)
         {
             Collider own = body.GetComponent<Collider>();
             Vector3 delta = body.velocity * dt;
