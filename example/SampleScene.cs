@@ -183,7 +183,8 @@ public static class SampleScene
         p.nightZone = Host.Prefab("FastNightZone");
         Sphere(p.nightZone, 4, true); Body(p.nightZone, true);
         Add<NightZoning>(p.nightZone).newColor = new Color(1, 0.8f, 0.5f);
-        Fading(p.nightZone, 5);
+        // It shrinks to nothing before it goes, so those inside leave it.
+        Fading(p.nightZone, 10).scalePlus = -0.1f;
         p.pointsText = Host.Prefab("PointsText");
         Fading(p.pointsText, 60).alphaMinus = 0.01f;
         Add<TextMesh>(Obj("Text", p.pointsText.transform, Vector3.zero));

@@ -105,7 +105,7 @@ public class DialogueScript : MonoBehaviour
     {
         // An empty second choice marks a plain line: the "next" prompt shows and choice1link gives
         // the next index.
-        if (choice2[dialogueIndex] != "")
+        if (!string.IsNullOrEmpty(choice2[dialogueIndex]))
         {
             ChoiceBar.gameObject.SetActive(true);
             ChoiceText1.text = choice1[dialogueIndex];

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -6,9 +7,11 @@ using UnityEngine;
 public class NightZoning : MonoBehaviour
 {
     public Color newColor;
+    List<Collider> inside = new List<Collider>();
 
     private void OnTriggerEnter(Collider other)
     {
+        inside.Add(other);
         if (other.transform.root.GetComponent<Movement>())
         {
             other.transform.root.GetComponent<Movement>().colorizingObject = gameObject;
@@ -21,7 +24,10 @@ public class NightZoning : MonoBehaviour
 
     private void OnTriggerExit(Collider other)
     {
-        if (other.transform.root.GetComponent<Movement>() && other.transform.root.GetComponent<Movement>().colorizingObject == gameObject)
+        inside.Remove(other);
+        // A person leaves with the last of its colliders.
+        if (other.transform.root.GetComponent<Movement>() && other.transform.root.GetComponent<Movement>().colorizingObject == gameObject
+            && !inside.Exists(c => c != null && c.transform.root == other.transform.root))
         {
             other.transform.root.GetComponent<Movement>().colorizingObject = null;
         }
