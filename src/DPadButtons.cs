@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class DPadButtons : MonoBehaviour
 {
-    public static bool IsLeft, IsRight, IsUp, IsDown;
+    public static bool IsLeft, IsRight, IsDown;
     float lastX, lastY;
 
     void Update()
@@ -14,7 +14,6 @@ public class DPadButtons : MonoBehaviour
         float y = Input.GetAxis("DPadVertical");
         IsRight = x > 0.5f && lastX <= 0.5f;
         IsLeft = x < -0.5f && lastX >= -0.5f;
-        IsUp = y > 0.5f && lastY <= 0.5f;
         IsDown = y < -0.5f && lastY >= -0.5f;
         lastX = x;
         lastY = y;

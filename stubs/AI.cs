@@ -43,19 +43,13 @@ namespace UnityEngine.AI
         }
     }
 
-    public class NavMeshSurface : Behaviour
-    {
-        public void BuildNavMesh() { }
-    }
+    public class NavMeshSurface : Behaviour { }
 
     public class NavMeshLink : Behaviour
     {
         public Vector3 startPoint;
         public Vector3 endPoint = new Vector3(0, 0, 2.5f);
-        public float width;
-        public bool bidirectional = true;
         public int area;
-        public float costModifier = -1;
         internal Vector3 StartWorld => transform.TransformPoint(startPoint);
         internal Vector3 EndWorld => transform.TransformPoint(endPoint);
     }
@@ -64,13 +58,10 @@ namespace UnityEngine.AI
     {
         public float speed = 3.5f;
         public float angularSpeed = 120f;
-        public float acceleration = 8f;
         public float stoppingDistance;
         public float baseOffset;
-        public float radius = 0.5f;
         public bool autoTraverseOffMeshLink = true;
         public bool updateRotation = true;
-        public bool updatePosition = true;
         // How near a link's end an agent must come to go on it.
         public const float LinkReach = 2f;
         [NoCopy] Vector3 target;
@@ -85,9 +76,6 @@ namespace UnityEngine.AI
             get { return hasPathValue ? target : transform.position; }
             set { target = value; hasPathValue = true; stopped = false; }
         }
-        public bool SetDestination(Vector3 target) { destination = target; return true; }
-        public bool hasPath => hasPathValue;
-        public bool pathPending => false;
         public bool isStopped { get { return stopped; } set { stopped = value; } }
         public Vector3 velocity { get { return velocityValue; } set { velocityValue = value; } }
         public Vector3 nextPosition { get { return transform.position; } set { } }
@@ -95,9 +83,7 @@ namespace UnityEngine.AI
         public bool isOnOffMeshLink => link != null;
         public OffMeshLinkData currentOffMeshLinkData => linkData;
         public Object navMeshOwner => link;
-        public float remainingDistance => hasPathValue ? Vector3.Distance(transform.position, target) : 0f;
         public void ResetPath() { hasPathValue = false; velocityValue = Vector3.zero; }
-        public bool Warp(Vector3 position) { transform.position = position; link = null; return true; }
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path)
         {
             path.status = NavMeshPathStatus.PathComplete;

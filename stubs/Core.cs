@@ -9,7 +9,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum Space { World, Self }
-    public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 
     [AttributeUsage(AttributeTargets.Field)] public class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
     [AttributeUsage(AttributeTargets.Field)] public class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
@@ -41,7 +40,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return Host.Clone(original, null, null, parent); }
 
         public static void Destroy(Object obj) { Host.Destroy(obj); }
-        public static void Destroy(Object obj, float t) { Host.DestroyLater(obj, t); }
     }
 
     public class GameObject : Object
@@ -53,7 +51,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         public Transform transform { get; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -62,7 +59,6 @@ namespace UnityEngine
             components.Add(transform);
             Host.Register(this);
         }
-        public GameObject(string name, params Type[] types) : this(name) { foreach (Type t in types) AddComponent(t); }
 
         public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
@@ -77,7 +73,6 @@ namespace UnityEngine
             Host.Changed();
             if (value) Host.Wake(this);
         }
-        public bool CompareTag(string t) { return tag == t; }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
         public Component AddComponent(Type type)
@@ -92,7 +87,6 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
         public Component GetComponent(Type type) { foreach (Component c in components) if (type.IsInstanceOfType(c)) return c; return null; }
-        public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { T[] all = GetComponentsInChildren<T>(includeInactive); return all.Length > 0 ? all[0] : default(T); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
         public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
@@ -107,7 +101,6 @@ namespace UnityEngine
             foreach (Component c in t.gameObject.components) if (type.IsInstanceOfType(c)) found.Add(c);
             foreach (Transform child in t.children) Collect(child, type, includeInactive, found);
         }
-        public T GetComponentInParent<T>() { for (Transform t = transform; t != null; t = t.parent) { T c = t.GetComponent<T>(); if (c != null && !c.Equals(null)) return c; } return default(T); }
 
         public static GameObject Find(string name) { return Host.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name); }
         public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
@@ -123,13 +116,8 @@ namespace UnityEngine
         public Transform transform => owner.transform;
         public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>(bool includeInactive = false) { return owner.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return owner.GetComponentsInChildren(type, includeInactive); }
-        public T GetComponentInParent<T>() { return owner.GetComponentInParent<T>(); }
-        public bool CompareTag(string t) { return owner.tag == t; }
         // Called on the copy after Instantiate copied this component's fields.
         internal virtual void OnCloned(Component source) { }
     }
@@ -142,15 +130,12 @@ namespace UnityEngine
             get { return enabledValue; }
             set { enabledValue = value; }
         }
-        public bool isActiveAndEnabled => enabled && gameObject.activeInHierarchy;
     }
 
     public class MonoBehaviour : Behaviour
     {
         [NoCopy] internal bool awoken, started;
         public Coroutine StartCoroutine(IEnumerator routine) { return Host.StartCoroutine(this, routine); }
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class Coroutine
@@ -210,11 +195,9 @@ namespace UnityEngine
 
         public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t.parentValue != null) t = t.parentValue; return t; } }
-        public int childCount => children.Count;
         public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
 
-        public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays)
         {
             Vector3 pos = position; Quaternion rot = rotation; Vector3 scale = lossyScale;
@@ -259,7 +242,6 @@ namespace UnityEngine
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
         public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
         public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 
         public void Rotate(Vector3 eulers, Space relativeTo = Space.Self)
@@ -275,9 +257,6 @@ namespace UnityEngine
             position = point + q * (position - point);
             rotation = q * rotation;
         }
-        public void LookAt(Transform target) { LookAt(target.position); }
-        public void LookAt(Vector3 worldPosition) { Vector3 d = worldPosition - position; if (d.sqrMagnitude > 0) rotation = Quaternion.LookRotation(d, Vector3.up); }
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) { position += relativeTo == Space.Self ? TransformDirection(translation) : translation; }
 
         public Transform Find(string path)
         {
@@ -296,8 +275,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; } = 0.02f;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float unscaledDeltaTime => deltaTime;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
 
@@ -305,14 +282,7 @@ namespace UnityEngine
     {
         public static bool quiet;
         public static void Log(object message) { if (!quiet) Console.WriteLine(message); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Console.Error.WriteLine(message); }
         public static void Break() { }
-    }
-
-    public static class Application
-    {
-        public static void Quit() { }
     }
 
     // Copies serialized fields, as the engine's serializer does for Instantiate, and gives

@@ -30,7 +30,6 @@ namespace UnityEngine
         public static bool GetKeyUp(KeyCode key) { return !keys.Contains(key) && lastKeys.Contains(key); }
         public static bool GetButton(string name) { return buttons.Contains(name); }
         public static bool GetButtonDown(string name) { return buttons.Contains(name) && !lastButtons.Contains(name); }
-        public static bool GetButtonUp(string name) { return !buttons.Contains(name) && lastButtons.Contains(name); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
@@ -43,7 +42,6 @@ namespace UnityEngine
             if (name == "Vertical") return Key(KeyCode.W, KeyCode.UpArrow) - Key(KeyCode.S, KeyCode.DownArrow);
             return Host.Axes.TryGetValue(name, out float v) ? v : 0f;
         }
-        public static float GetAxisRaw(string name) { return GetAxis(name); }
         static float Key(KeyCode a, KeyCode b) { return GetKey(a) || GetKey(b) ? 1f : 0f; }
     }
 }
@@ -68,9 +66,9 @@ namespace UnityEngine.Networking
 
 namespace UnityEngine.UI
 {
-    public class Graphic : Behaviour { public Color color = Color.white; }
-    public class Text : Graphic { public string text = ""; public int fontSize = 14; }
-    public class Image : Graphic { public Sprite sprite; public float fillAmount = 1f; }
+    public class Graphic : Behaviour { }
+    public class Text : Graphic { public string text = ""; }
+    public class Image : Graphic { }
 }
 
 namespace Cinemachine
@@ -85,6 +83,5 @@ namespace Cinemachine
         public AxisState m_XAxis;
         public AxisState m_YAxis;
         public UnityEngine.Transform LookAt;
-        public UnityEngine.Transform Follow;
     }
 }

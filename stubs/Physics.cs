@@ -7,8 +7,8 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
-    public enum QueryTriggerInteraction { UseGlobal, Ignore, Collide }
-    [Flags] public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
+    public enum QueryTriggerInteraction { UseGlobal, Ignore }
+    [Flags] public enum RigidbodyConstraints { None = 0 }
 
     public struct LayerMask
     {
@@ -16,8 +16,6 @@ namespace UnityEngine
         public static implicit operator int(LayerMask mask) { return mask.value; }
         public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
         public static int NameToLayer(string layerName) { return Array.IndexOf(Layers.Names, layerName); }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < Layers.Names.Length ? Layers.Names[layer] : ""; }
-        public static int GetMask(params string[] names) { int m = 0; foreach (string n in names) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
     }
 
     // The project's layer names, read from its settings file (ProjectSettings/TagManager.asset).
@@ -48,7 +46,6 @@ namespace UnityEngine
         public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform => collider == null ? null : collider.transform;
-        public Rigidbody rigidbody => collider == null ? null : collider.attachedRigidbody;
     }
 
     public struct ContactPoint
@@ -65,10 +62,8 @@ namespace UnityEngine
         public Collider collider { get; internal set; }
         public GameObject gameObject => collider.gameObject;
         public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
         public Vector3 relativeVelocity { get; internal set; }
         public ContactPoint[] contacts => contactPoints;
-        public int contactCount => contactPoints.Length;
         public ContactPoint GetContact(int index) { return contactPoints[index]; }
     }
 
@@ -103,7 +98,6 @@ namespace UnityEngine
             else normal = new Vector3(0, 0, Mathf.Sign(p.z));
             return true;
         }
-        public Vector3 ClosestPoint(Vector3 position) { return bounds.ClosestPoint(position); }
     }
 
     public class BoxCollider : Collider
@@ -139,13 +133,10 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : BoxCollider { public bool convex; }
-    public class CapsuleCollider : BoxCollider { public float radius = 0.5f; public float height = 2f; }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
-        public Vector3 angularVelocity;
         public float mass = 1f;
         public float drag;
         public float angularDrag = 0.05f;
@@ -153,8 +144,6 @@ namespace UnityEngine
         public bool isKinematic;
         public RigidbodyConstraints constraints;
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
-        public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-        public void MovePosition(Vector3 p) { transform.position = p; }
 
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
@@ -168,20 +157,16 @@ namespace UnityEngine
             }
         }
         public void AddForceAtPosition(Vector3 force, Vector3 position, ForceMode mode = ForceMode.Force) { AddForce(force, mode); }
-        public void WakeUp() { }
-        public void Sleep() { velocity = Vector3.zero; }
     }
 
     public class Joint : Component
     {
         public Rigidbody connectedBody;
-        public Vector3 anchor;
         public Vector3 currentForce;
-        public Vector3 currentTorque;
     }
-    public struct JointMotor { public float targetVelocity; public float force; public bool freeSpin; }
-    public class HingeJoint : Joint { public JointMotor motor; public bool useMotor; public Vector3 axis = Vector3.right; }
-    public class SpringJoint : Joint { public float spring = 10f; public float damper = 0.2f; }
+    public struct JointMotor { public float targetVelocity; }
+    public class HingeJoint : Joint { public JointMotor motor; }
+    public class SpringJoint : Joint { }
 
     public static class Physics
     {
@@ -204,12 +189,8 @@ namespace UnityEngine
 
         static IEnumerable<Collider> Active() { return Host.Live<Collider>().Where(c => c.enabled); }
 
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-        { return Raycast(origin, direction, out RaycastHit _, maxDistance, layerMask, q); }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         { return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, q); }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        { return Raycast(ray, out RaycastHit _, maxDistance, layerMask); }
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
         {
             hitInfo = default(RaycastHit);
@@ -225,14 +206,6 @@ namespace UnityEngine
                 }
             }
             return best < float.MaxValue;
-        }
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-        {
-            List<RaycastHit> hits = new List<RaycastHit>();
-            foreach (Collider c in Active())
-                if ((layerMask & (1 << c.gameObject.layer)) != 0 && c.Raycast(ray, maxDistance, out float d, out Vector3 n))
-                    hits.Add(new RaycastHit { point = ray.GetPoint(d), normal = n, distance = d, collider = c });
-            return hits.ToArray();
         }
 
         public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)

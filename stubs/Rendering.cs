@@ -10,14 +10,8 @@ namespace UnityEngine
     {
         public Texture2D(int width, int height) { this.width = width; this.height = height; }
     }
-    public class Sprite : Object { }
 
-    public class Shader : Object
-    {
-        internal readonly string[] properties;
-        public Shader(string name, params string[] properties) { this.name = name; this.properties = properties; }
-        public static Shader Find(string name) { return new Shader(name); }
-    }
+    public class Shader : Object { }
 
     public class Material : Object
     {
@@ -26,7 +20,6 @@ namespace UnityEngine
         public Shader shader;
         // A material made with named properties has them (as its shader would declare them).
         public Material(params string[] properties) { declared.UnionWith(properties); }
-        public Material(Shader shader) : this(shader.properties) { this.shader = shader; }
         public Material(Material source)
         {
             name = source.name; shader = source.shader;
@@ -37,10 +30,8 @@ namespace UnityEngine
         T Get<T>(string name) { return values.TryGetValue(name, out object v) && v is T t ? t : default(T); }
         public void SetColor(string name, Color value) { values[name] = value; }
         public Color GetColor(string name) { return Get<Color>(name); }
-        public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public void SetTexture(string name, Texture value) { values[name] = value; }
         public Texture GetTexture(string name) { return Get<Texture>(name); }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public void SetFloat(string name, float value) { values[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
         public void SetInt(string name, int value) { values[name] = value; }
@@ -48,7 +39,6 @@ namespace UnityEngine
         public void SetVector(string name, Vector4 value) { values[name] = value; }
         public Vector4 GetVector(string name) { return Get<Vector4>(name); }
         public void SetTextureScale(string name, Vector2 value) { values[name + "_ST.scale"] = value; }
-        public Vector2 GetTextureScale(string name) { return values.TryGetValue(name + "_ST.scale", out object v) ? (Vector2)v : Vector2.one; }
         public void SetTextureOffset(string name, Vector2 value) { values[name + "_ST.offset"] = value; }
         public Vector2 GetTextureOffset(string name) { return Get<Vector2>(name + "_ST.offset"); }
     }
@@ -73,8 +63,6 @@ namespace UnityEngine
             get { if (instance == null) instance = new Material(sharedMaterial); return instance; }
             set { sharedMaterial = value; instance = null; }
         }
-        public Material[] materials { get { return new[] { material }; } set { material = value[0]; } }
-        public Bounds bounds => new Bounds(transform.position, Vector3.zero);
         // No frustum: a renderer is seen while it is enabled and active.
         public bool isVisible => enabled && gameObject.Live;
         internal override void OnCloned(Component source) { Renderer r = (Renderer)source; sharedMaterial = r.instance ?? r.sharedMaterial; }
@@ -91,22 +79,19 @@ namespace UnityEngine
         }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { public Bounds localBounds; public Mesh sharedMesh; }
+    public class SkinnedMeshRenderer : Renderer { public Bounds localBounds; }
     public class LineRenderer : Renderer
     {
         public Vector3[] positions = new Vector3[2];
-        public int positionCount { get { return positions.Length; } set { System.Array.Resize(ref positions, value); } }
         public void SetPosition(int index, Vector3 position) { positions[index] = position; }
         public Vector3 GetPosition(int index) { return positions[index]; }
     }
-    public class TrailRenderer : Renderer { public float time = 1f; }
+    public class TrailRenderer : Renderer { }
 
     public class Mesh : Object
     {
         Vector3[] vertexData = new Vector3[0];
         public Vector3[] vertices { get { return (Vector3[])vertexData.Clone(); } set { vertexData = (Vector3[])value.Clone(); } }
-        public int vertexCount => vertexData.Length;
-        public void RecalculateBounds() { }
     }
     public class MeshFilter : Component
     {
@@ -123,7 +108,6 @@ namespace UnityEngine
     {
         public string text = "";
         public Color color = Color.white;
-        public float characterSize = 1f;
     }
 
     public class ParticleSystem : Component
@@ -132,9 +116,6 @@ namespace UnityEngine
         [NoCopy] float startTime = -1f;
         // A system is alive for its duration from its first frame.
         public bool IsAlive() { if (startTime < 0) startTime = Time.time; return Time.time - startTime < duration; }
-        public void Play() { startTime = Time.time; }
-        public void Stop() { startTime = Time.time - duration; }
-        public bool isPlaying => IsAlive();
     }
 
     public class Camera : Behaviour
@@ -142,8 +123,6 @@ namespace UnityEngine
         public const int ScreenWidth = 1920, ScreenHeight = 1080;
         public float fieldOfView = 60f;
         public static Camera main => Host.Live<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.tag == "MainCamera");
-        public int pixelWidth => ScreenWidth;
-        public int pixelHeight => ScreenHeight;
         // Casts through a screen of fixed size, by the camera's vertical field of view.
         public Ray ScreenPointToRay(Vector3 pos)
         {
@@ -173,7 +152,6 @@ namespace UnityEngine
     public class AnimatorOverrideController : RuntimeAnimatorController { }
     public class Animator : Behaviour
     {
-        public RuntimeAnimatorController runtimeAnimatorController;
         [NoCopy] readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         [NoCopy] readonly Dictionary<int, float> weights = new Dictionary<int, float>();
         [NoCopy] readonly Dictionary<int, string> states = new Dictionary<int, string>();

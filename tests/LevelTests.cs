@@ -25,7 +25,17 @@ public class LevelTests : GameTest
 
         Assert.NotNull(db.player);
         Assert.Equal(map.physVector(map.mainStart), db.player.transform.position);
-        Assert.NotEmpty(GameObject.FindGameObjectsWithTag("Enemy"));
+        // Enemies and waypoints stand on room cells.
+        GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+        Transform[] waypoints = scene.ctrl.GetComponent<ItemsGenerator>().waypointsObject.GetComponentsInChildren<Transform>().Skip(1).ToArray();
+        Assert.NotEmpty(enemies);
+        Assert.NotEmpty(waypoints);
+        foreach (Vector3 p in enemies.Select(e => e.transform.position).Concat(waypoints.Select(w => w.position)))
+        {
+            Vector3Int cell = new Vector3Int((int)((map.physDimensions.x - p.x) / 8), (int)((p.y - map.physDimensions.y) / 7), (int)((map.physDimensions.z - p.z) / 8));
+            Assert.Contains(Enumerable.Range(0, map.roomsNumber), i => map.roomLevel[i] == cell.y
+                && cell.x >= map.roomStart[i].x && cell.x <= map.roomEnd[i].x && cell.z >= map.roomStart[i].y && cell.z <= map.roomEnd[i].y);
+        }
         Host.Run(5);
         NoScriptErrors();
     }
