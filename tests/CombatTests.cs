@@ -166,6 +166,7 @@ public class CombatTests : GameTest
         Assert.True(M(enemy).hp <= 0);
         Assert.Equal(180f, scene.dBase.points);
         Assert.Equal(1f, scene.dBase.pointsCombo);
+        Assert.Equal("+180", GameObject.Find("PointsText").transform.GetChild(0).GetComponent<TextMesh>().text);
         LineRenderer tracer = GameObject.Find("ProjectileLine").GetComponent<LineRenderer>();
         Assert.True(Vector3.Distance(rifle.transform.TransformPoint(rifle.gunTip), tracer.GetPosition(0)) < 0.05f);
         Assert.InRange(tracer.GetPosition(1).y, 3.65f, 4.35f);
