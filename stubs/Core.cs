@@ -289,14 +289,11 @@ namespace UnityEngine
     // created components the serializer's defaults.
     internal static class Serializer
     {
-        static readonly Dictionary<Type, FieldInfo[]> cache = new Dictionary<Type, FieldInfo[]>();
+        static readonly Dictionary<(Type, bool), FieldInfo[]> cache = new Dictionary<(Type, bool), FieldInfo[]>();
 
         internal static FieldInfo[] Fields(Type type, bool all)
         {
-            lock (cache)
-            {
-                if (cache.TryGetValue(type, out FieldInfo[] found) && !all) return found;
-            }
+            if (cache.TryGetValue((type, all), out FieldInfo[] found)) return found;
             List<FieldInfo> list = new List<FieldInfo>();
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
             {
@@ -306,9 +303,7 @@ namespace UnityEngine
                     if (all || f.IsPublic || f.GetCustomAttribute<SerializeField>() != null) list.Add(f);
                 }
             }
-            FieldInfo[] result = list.ToArray();
-            if (!all) lock (cache) cache[type] = result;
-            return result;
+            return cache[(type, all)] = list.ToArray();
         }
 
         static bool IsEngineType(Type t) { return t.Assembly == typeof(Object).Assembly; }

@@ -300,12 +300,12 @@ namespace UnityEngine
 
             internal IEnumerable<int> Near(Bounds b)
             {
-                HashSet<int> found = new HashSet<int>(huge);
                 (int x0, int z0, int x1, int z1) = Span(b);
-                for (int x = x0; x <= x1 && (long)(x1 - x0 + 1) * (z1 - z0 + 1) <= 64; x++)
+                if ((long)(x1 - x0 + 1) * (z1 - z0 + 1) > 64) return Enumerable.Range(0, count);
+                HashSet<int> found = new HashSet<int>(huge);
+                for (int x = x0; x <= x1; x++)
                     for (int z = z0; z <= z1; z++)
                         if (cells.TryGetValue((x, z), out List<int> cell)) found.UnionWith(cell);
-                if ((long)(x1 - x0 + 1) * (z1 - z0 + 1) > 64) for (int i = 0; i < count; i++) found.Add(i);
                 return found;
             }
         }
