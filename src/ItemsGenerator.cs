@@ -739,13 +739,17 @@ public class ItemsGenerator : MonoBehaviour
         {
             //Waypoints
             int numWp = Random.Range(0, 3);
+            List<GameObject> roomWaypoints = new List<GameObject>();
             if (numWp > 0)
             {
                 for (int j = 0; j < numWp; j++)
                 {
                     Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y));
                     Vector3 v1 = mGen.physVector(v);
-                    Instantiate(waypointPrefab, v1, Quaternion.Euler(0, 0, 0)).transform.parent = waypointsObject.transform;
+                    GameObject waypoint = Instantiate(waypointPrefab, v1, Quaternion.Euler(0, 0, 0));
+                    waypoint.transform.parent = waypointsObject.transform;
+                    GetComponent<Database>().EnemyWaypoints.Add(waypoint);
+                    roomWaypoints.Add(waypoint);
                 }
             }
 
@@ -756,7 +760,10 @@ public class ItemsGenerator : MonoBehaviour
                 {
                     Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y));
                     Vector3 v1 = mGen.physVector(v);
-                    Instantiate(enemyPrefab, v1, Quaternion.Euler(0, 0, 0)).GetComponent<Movement>().dBase = GetComponent<Database>();
+                    GameObject enemy = Instantiate(enemyPrefab, v1, Quaternion.Euler(0, 0, 0));
+                    enemy.GetComponent<Movement>().dBase = GetComponent<Database>();
+                    enemy.GetComponent<EnemyMoves>().waypoints.AddRange(roomWaypoints);
+                    player.GetComponent<PlayerMoves>().enemiesInRange.Add(enemy);
                 }
             }
         }

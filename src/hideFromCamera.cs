@@ -7,7 +7,7 @@ public class hideFromCamera : MonoBehaviour {
 
     Renderer m_Renderer;
     void Start() {
-        Player = GameObject.Find("Player");
+        Player = GameObject.FindWithTag("Player");
         m_Renderer = GetComponent<Renderer>();
     }
 

@@ -166,11 +166,11 @@ public class CombatTests : GameTest
         Assert.True(M(enemy).hp <= 0);
         Assert.Equal(180f, scene.dBase.points);
         Assert.Equal(1f, scene.dBase.pointsCombo);
-        Assert.Equal("+180", GameObject.Find("PointsText").transform.GetChild(0).GetComponent<TextMesh>().text);
-        LineRenderer tracer = GameObject.Find("ProjectileLine").GetComponent<LineRenderer>();
+        Assert.Equal("+180", GameObject.Find("PointsText(Clone)").transform.GetChild(0).GetComponent<TextMesh>().text);
+        LineRenderer tracer = GameObject.Find("ProjectileLine(Clone)").GetComponent<LineRenderer>();
         Assert.True(Vector3.Distance(rifle.transform.TransformPoint(rifle.gunTip), tracer.GetPosition(0)) < 0.05f);
         Assert.InRange(tracer.GetPosition(1).y, 3.65f, 4.35f);
-        Assert.NotNull(GameObject.Find("BloodEffect"));
+        Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
         // Holding the button on fires no more rounds.
         Hold(30, KeyCode.Mouse0);
         Host.Run(1);
@@ -221,7 +221,7 @@ public class CombatTests : GameTest
         Press(KeyCode.Mouse0);
         Assert.Equal(0, gun.ammoInMag);
         Assert.Equal(3, catcher.bulletPos.Count);
-        Assert.NotNull(GameObject.Find("Sparks"));
+        Assert.NotNull(GameObject.Find("Sparks(Clone)"));
         // An empty magazine fires nothing.
         Host.Run(10);
         Press(KeyCode.Mouse0);
@@ -242,7 +242,7 @@ public class CombatTests : GameTest
         AimAt(new Vector3(0, 2.8f, 8));
         Host.Run(40);
         Hold(1, KeyCode.Mouse0);
-        Rigidbody shell = GameObject.Find("Shell").GetComponent<Rigidbody>();
+        Rigidbody shell = GameObject.Find("Shell(Clone)").GetComponent<Rigidbody>();
         Assert.False(shell.isKinematic);
         Assert.True(shell.velocity.z > 5 && shell.velocity.y > 3, shell.velocity.ToString());
         Assert.Equal(100f, M(enemy).hp);
@@ -303,12 +303,12 @@ public class CombatTests : GameTest
         // The player steps toward the enemy while the fist is out.
         Host.Keys.Add(KeyCode.D);
         Press(KeyCode.Mouse0);
-        Assert.Same(me.handR.transform, GameObject.Find("HitSphere").transform.parent);
+        Assert.Same(me.handR.transform, GameObject.Find("HitSphere(Clone)").transform.parent);
         Host.Run(30);
         Host.Keys.Remove(KeyCode.D);
         Assert.True(M(enemy).hp <= 0);
         Assert.Equal(190f, scene.dBase.points);
-        Assert.NotNull(GameObject.Find("BloodEffect"));
+        Assert.NotNull(GameObject.Find("BloodEffect(Clone)"));
         Assert.True(enemy.GetComponent<EnemyMoves>().alarmed);
         NoScriptErrors();
     }
@@ -326,7 +326,7 @@ public class CombatTests : GameTest
         Press(KeyCode.Mouse0);
         Assert.True(bat.trail.enabled);
         Assert.False(bat.active);
-        Assert.Null(GameObject.Find("HitSphere"));
+        Assert.Null(GameObject.Find("HitSphere(Clone)"));
         Host.Run(30);
         Host.Keys.Remove(KeyCode.D);
         Assert.Equal(40f, M(enemy).hp);
@@ -376,7 +376,7 @@ public class CombatTests : GameTest
         GameObject stone = Take(Items.Throwable("Stone", false));
         AimAt(new Vector3(0, 0, 8));
         Host.Run(30);
-        MeshRenderer shadow = GameObject.Find("ItemShadow").GetComponent<MeshRenderer>();
+        MeshRenderer shadow = GameObject.Find("ItemShadow(Clone)").GetComponent<MeshRenderer>();
         Assert.False(shadow.enabled);
         Hold(20, KeyCode.Mouse0);
         Assert.Equal(40f, pm.powerBar);
@@ -397,15 +397,15 @@ public class CombatTests : GameTest
         Begin();
         GameObject bomb = Take(Items.Throwable("Bomb", true));
         Host.Run(40);
-        Assert.Null(GameObject.Find("Explosion"));
+        Assert.Null(GameObject.Find("Explosion(Clone)"));
         Hold(60, KeyCode.Mouse0);
         Assert.Equal(100f, pm.powerBar);
         Host.Run(15);
         Assert.True(bomb);
         Host.Run(10);
         Assert.False(bomb);
-        Assert.NotNull(GameObject.Find("Explosion"));
-        Assert.Null(GameObject.Find("ItemShadow"));
+        Assert.NotNull(GameObject.Find("Explosion(Clone)"));
+        Assert.Null(GameObject.Find("ItemShadow(Clone)"));
         NoScriptErrors();
     }
 
@@ -499,8 +499,8 @@ public class CombatTests : GameTest
         Host.Run(40);
         Press(KeyCode.Mouse0);
         Host.Run(5);
-        Assert.Equal("Ground", GameObject.Find("BloodPlane").transform.parent.name);
-        GameObject onWall = GameObject.Find("BloodPlaneVertical");
+        Assert.Equal("Ground", GameObject.Find("BloodPlane(Clone)").transform.parent.name);
+        GameObject onWall = GameObject.Find("BloodPlaneVertical(Clone)");
         Assert.Same(wall.transform, onWall.transform.parent);
         Assert.True(onWall.GetComponent<DecalCheck>().wallCheck);
         NoScriptErrors();

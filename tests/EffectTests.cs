@@ -190,7 +190,7 @@ public class EffectTests : GameTest
         Host.Run(1);
         tank.GetComponent<BulletCatcher>().addBullet(new Vector3(3, 0, 0.5f), Vector3.back);
         Assert.True(script.waterSpillAudioS.isPlaying && script.glassAudioS.isPlaying);
-        Assert.Equal(tank.transform, tank.transform.Find("WaterSpill").parent);
+        Assert.Equal(tank.transform, tank.transform.Find("WaterSpill(Clone)").parent);
         Host.Run(200);
         Assert.True(fish && script.waterLevel > 37);
         Host.Run(100);

@@ -20,23 +20,32 @@ public class LevelTests : GameTest
         int roomCells = map.floorPresent.Cast<int>().Count(v => v == 1 || v == 2);
         Assert.Equal(roomCells, floors.Count(f => f.GetComponent<MeshRenderer>().material.GetTexture("Texture2D_36FCD54E") != null));
         Assert.Contains(db.levels[0].GetComponentsInChildren<Transform>(), t => t.tag == "Wall");
-        Assert.Equal(map.doorwayType.Count(t => t == 1), parts.Count(t => t.name == "Door"));
-        Assert.Equal(map.stairsStart.Count, parts.Count(t => t.name == "Stairs"));
+        Assert.Equal(map.doorwayType.Count(t => t == 1), parts.Count(t => t.name == "Door(Clone)"));
+        Assert.Equal(map.stairsStart.Count, parts.Count(t => t.name == "Stairs(Clone)"));
 
         Assert.NotNull(db.player);
         Assert.Equal(map.physVector(map.mainStart), db.player.transform.position);
-        // Enemies and waypoints stand on room cells.
+        // Enemies and waypoints stand on room cells; each enemy patrols its room's waypoints and
+        // is handed to the player's auto-aim, and every waypoint is in the database.
         GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
-        Transform[] waypoints = scene.ctrl.GetComponent<ItemsGenerator>().waypointsObject.GetComponentsInChildren<Transform>().Skip(1).ToArray();
+        GameObject[] waypoints = scene.ctrl.GetComponent<ItemsGenerator>().waypointsObject.GetComponentsInChildren<Transform>().Skip(1).Select(w => w.gameObject).ToArray();
         Assert.NotEmpty(enemies);
         Assert.NotEmpty(waypoints);
-        foreach (Vector3 p in enemies.Select(e => e.transform.position).Concat(waypoints.Select(w => w.position)))
+        Assert.Equal(waypoints, db.EnemyWaypoints);
+        Assert.Equal(enemies, db.player.GetComponent<PlayerMoves>().enemiesInRange);
+        int Room(Vector3 p)
         {
             Vector3Int cell = new Vector3Int((int)((map.physDimensions.x - p.x) / 8), (int)((p.y - map.physDimensions.y) / 7), (int)((map.physDimensions.z - p.z) / 8));
-            Assert.Contains(Enumerable.Range(0, map.roomsNumber), i => map.roomLevel[i] == cell.y
+            return Enumerable.Range(0, map.roomsNumber).Single(i => map.roomLevel[i] == cell.y
                 && cell.x >= map.roomStart[i].x && cell.x <= map.roomEnd[i].x && cell.z >= map.roomStart[i].y && cell.z <= map.roomEnd[i].y);
         }
-        Host.Run(5);
+        foreach (GameObject w in waypoints) Room(w.transform.position);
+        foreach (GameObject e in enemies)
+            Assert.Equal(waypoints.Where(w => Room(w.transform.position) == Room(e.transform.position)), e.GetComponent<EnemyMoves>().waypoints);
+        Vector3[] start = enemies.Select(e => e.transform.position).ToArray();
+        Host.Run(50);
+        // With no key held, the enemies that have waypoints walk between them.
+        Assert.Contains(Enumerable.Range(0, enemies.Length), i => enemies[i].GetComponent<EnemyMoves>().waypoints.Count > 0 && enemies[i].transform.position != start[i]);
         NoScriptErrors();
     }
 
@@ -53,8 +62,8 @@ public class LevelTests : GameTest
         int size = map.mainSize, levels = map.mainLevels;
         Assert.Equal(2, levels);
         Assert.InRange(size, 7, 9);
-        Assert.Equal(size * size * levels, GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "Floor"));
-        int walls = GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "Wall");
+        Assert.Equal(size * size * levels, GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "Floor(Clone)"));
+        int walls = GameObject.FindGameObjectsWithTag("Untagged").Count(g => g.name == "Wall(Clone)");
         int border = levels * 4 * size * 2;
         int allEdges = border + levels * 2 * (size - 1) * size * 4;
         // The outer border is always walled; the doorways leave some inner halves open.

@@ -183,31 +183,30 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void RightStickAimsAndAutoAimsAtTheNearestLivingEnemyInRange()
+    public void RightStickAutoAimsAtALivingEnemyTheGeneratorHandsOn()
     {
-        Arena();
-        GameObject player = SpawnPlayer(Vector3.zero);
+        scene = SampleScene.Build();
+        GameObject player = scene.dBase.player;
         PlayerMoves pm = player.GetComponent<PlayerMoves>();
         pm.useMouseMoving = false;
-        GameObject enemy = Spawn(scene.prefabs.enemy, new Vector3(9, 0, 9));
-        enemy.GetComponent<EnemyMoves>().enabled = false;
+        GameObject[] enemies = GameObject.FindGameObjectsWithTag("Enemy");
+        foreach (GameObject e in enemies) e.GetComponent<EnemyMoves>().enabled = false;
+        // A generated enemy stands in sight behind the player, a cell on in the start room.
+        enemies[0].transform.position = player.transform.position + new Vector3(-8, 0, -8);
         Host.Axes["VerticalRJ"] = 1;
-        Host.Run(80);
-        // The stick up points the focus toward the camera's side, 18 out and 3.5 up.
-        Vector3 sign = SignAt;
-        Assert.True(sign.x > 8 && sign.z > 8 && Mathf.Abs(sign.y - 3.5f) < 0.1f, sign.ToString());
+        Host.Run(60);
         Assert.True(SignShown);
-        Assert.True(Vector3.Angle(player.transform.forward, new Vector3(1, 0, 1)) < 5);
-        Assert.True((scene.f2.transform.position - new Vector3(sign.x, 0, sign.z)).magnitude < 1e-3f);
-
-        pm.enemiesInRange.Add(enemy);
-        Host.Run(40);
-        Vector3 head = enemy.GetComponent<Movement>().head.transform.position;
+        Vector3 head = enemies[0].GetComponent<Movement>().head.transform.position;
         Assert.True((SignAt - head).magnitude < 0.05f, SignAt + " " + head);
-        // A dead enemy is no target; a released stick puts the sign back before the player.
-        enemy.GetComponent<Movement>().hp = 0;
-        Host.Run(2);
-        Assert.True((SignAt - sign).magnitude < 0.3f, SignAt + " " + sign);
+        // Dead enemies are no targets (all die; all but the one in sight are put away): the stick
+        // up points the focus toward the camera's side, 18 out and 3.5 up, and turns the player to it.
+        foreach (GameObject e in enemies) { e.GetComponent<Movement>().hp = 0; e.SetActive(e == enemies[0]); }
+        Host.Run(80);
+        Vector3 sign = SignAt - player.transform.position;
+        Assert.True(sign.x > 8 && sign.z > 8 && Mathf.Abs(sign.y - 3.5f) < 0.1f, sign.ToString());
+        Assert.True(Vector3.Angle(player.transform.forward, new Vector3(1, 0, 1)) < 5);
+        Assert.True((scene.f2.transform.position - new Vector3(SignAt.x, player.transform.position.y, SignAt.z)).magnitude < 1e-3f);
+        // A released stick puts the sign back before the player.
         Host.Axes.Remove("VerticalRJ");
         Host.Run(1);
         Assert.False(SignShown);
