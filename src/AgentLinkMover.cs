@@ -36,7 +36,7 @@ public class AgentLinkMover : MonoBehaviour {
 
 	IEnumerator Parabola (NavMeshAgent agent, float height, float duration) {
 		Vector3 startPos = agent.transform.position;
-		Vector3 endPos = agent.destination;
+		Vector3 endPos = agent.currentOffMeshLinkData.endPos + Vector3.up * agent.baseOffset;
 		float normalizedTime = 0f;
 		while (normalizedTime < 1f) {
 			float yOffset = height * 4f * (normalizedTime - normalizedTime * normalizedTime);

@@ -48,7 +48,6 @@ public class AnimateTexture : MonoBehaviour
                 lastIndex += speed;
 
                 int new_I = (int)Mathf.Floor(lastIndex);
-                if (new_I != lastIndex)
                 {
                     Vector2 new_X = new Vector2(0, 0);
                     if (new_I > 0)

@@ -18,7 +18,7 @@ public class CollisionDamage : MonoBehaviour
     {
         if (loseDamage == true)
         {
-            damageNow -= 1f;
+            damageNow = Mathf.Max(0f, damageNow - 1f);
             Color col = GetComponent<MeshRenderer>().material.GetColor("_BaseColor");
 
             if (col.a > 0)

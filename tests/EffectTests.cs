@@ -162,6 +162,12 @@ public class EffectTests : GameTest
         Assert.False(crate);
         Assert.Equal(3f, barrel.hp);
         Assert.Single(wall.bulletPos);
+        // Faded past damageFull frames, a hit takes nothing, and gives no hp either.
+        fading.transform.position = new Vector3(0, 10, 5);
+        Host.Run(100);
+        fading.transform.position = player.head.transform.position + new Vector3(0, 0, 0.4f);
+        Host.Run(1);
+        Assert.Equal(20f, player.hp);
         NoScriptErrors();
     }
 
@@ -244,10 +250,14 @@ public class EffectTests : GameTest
     [Fact]
     public void Job27_TheTextureOffsetStepsThroughTheFramesAndLoops()
     {
-        AnimateTexture a = Animated();
-        float[] seen = new float[10];
-        for (int i = 0; i < 10; i++) { Host.Run(1); seen[i] = Offset(a); }
-        Assert.Equal(new[] { 0f, 0f, 0.25f, 0.25f, 0.5f, 0.5f, 0.5f, 0f, 0f, 0.25f }, seen);
+        AnimateTexture a = Animated(), once = Animated();
+        // A one-shot at a whole-number speed shows every frame, the last included, then goes.
+        once.loop = false; once.speed = 1;
+        float[] seen = new float[10], seenOnce = new float[4];
+        for (int i = 0; i < 10; i++) { Host.Run(1); seen[i] = Offset(a); if (i < 4) seenOnce[i] = Offset(once); }
+        Assert.Equal(new[] { 0f, 0.25f, 0.25f, 0.5f, 0.5f, 0.75f, 0.75f, 0f, 0.25f, 0.25f }, seen);
+        Assert.Equal(new[] { 0.25f, 0.5f, 0.75f, 0.75f }, seenOnce);
+        Assert.Null(once.gameObject.GetComponent<AnimateTexture>());
         NoScriptErrors();
     }
 

@@ -488,16 +488,19 @@ public class PlayerTests : GameTest
             AgentLinkMover mover = SampleScene.Add<AgentLinkMover>(enemy);
             mover.method = methods[i];
             mover.curve = new AnimationCurve(new Keyframe(0, 0), new Keyframe(0.5f, 1), new Keyframe(1, 0));
-            float peak = 0; int onLink = 0;
-            for (int f = 0; f < 150; f++)
+            // The destination lies past the link's end: the crossing lands on the link's end.
+            enemy.GetComponent<NavMeshAgent>().destination = new Vector3(0, 0, 20);
+            float peak = 0, farthest = 0; int onLink = 0;
+            for (int f = 0; f < 175; f++)
             {
                 Host.Run(1);
                 peak = Mathf.Max(peak, enemy.transform.position.y);
-                if (enemy.GetComponent<NavMeshAgent>().isOnOffMeshLink) onLink++;
+                if (enemy.GetComponent<NavMeshAgent>().isOnOffMeshLink) { onLink++; farthest = Mathf.Max(farthest, enemy.transform.position.z); }
             }
             Assert.Equal(peaks[i], peak, 1);
             Assert.InRange(onLink, frames[i] - 3, frames[i] + 3);
-            Assert.True((enemy.transform.position - new Vector3(0, 0, 16)).magnitude < 0.01f, enemy.transform.position.ToString());
+            Assert.InRange(farthest, 15.5f, 16f);
+            Assert.True((enemy.transform.position - new Vector3(0, 0, 20)).magnitude < 0.01f, enemy.transform.position.ToString());
             NoScriptErrors();
         }
     }
