@@ -176,7 +176,9 @@ public static class SampleScene
         Add<SoundSphereScript>(p.soundSphere); Fading(p.soundSphere, 3);
         p.bloodEffect = Host.Prefab("BloodEffect");
         Add<ParticleSystem>(p.bloodEffect); Add<ParticleSystemAutoDestroy>(p.bloodEffect);
+        // The plane's art is imported at scale 100: BloodSpill's scatter goes through that scale.
         p.bloodPlane = Host.Prefab("BloodPlane");
+        p.bloodPlane.transform.localScale = new Vector3(100, 100, 100);
         Mesh(p.bloodPlane);
         p.bloodPlaneVertical = Host.Prefab("BloodPlaneVertical");
         Mesh(p.bloodPlaneVertical); Add<DecalCheck>(p.bloodPlaneVertical);

@@ -1,5 +1,5 @@
-// Stand-in for the game engine's navigation (not the engine's code): ground found under a point,
-// agents that walk straight to their destination, and links between two points.
+// Stand-in for the game engine's navigation (not the engine's code): walkable ground found above
+// or below a point, agents that walk straight to their destination, and links between two points.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -32,14 +32,22 @@ namespace UnityEngine.AI
     public static class NavMesh
     {
         public const int AllAreas = -1;
-        // The top of the nearest non-trigger collider below the point (or with the point on its top), within maxDistance.
+        // Walkable ground: the top of a non-trigger collider under the point with nothing on it. The
+        // one nearest the point, above or below it, within maxDistance.
         const float OnSurface = 0.01f;
         public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int areaMask)
         {
             hit = new NavMeshHit { position = new Vector3(Mathf.Infinity, Mathf.Infinity, Mathf.Infinity) };
-            if (!Physics.Raycast(sourcePosition + Vector3.up * OnSurface, Vector3.down, out RaycastHit ground, maxDistance + OnSurface, Physics.AllLayers, QueryTriggerInteraction.Ignore)) return false;
-            hit = new NavMeshHit { position = ground.point, normal = ground.normal, distance = Mathf.Max(0f, ground.distance - OnSurface), hit = true };
-            return true;
+            List<Bounds> solids = Host.Live<Collider>().Where(c => c.enabled && !c.isTrigger).Select(c => c.WorldBounds).ToList();
+            foreach (Bounds b in solids)
+            {
+                Vector3 top = new Vector3(sourcePosition.x, b.max.y, sourcePosition.z);
+                float distance = Mathf.Abs(top.y - sourcePosition.y);
+                if (distance > maxDistance || (hit.hit && distance >= hit.distance) || !b.Contains(new Vector3(top.x, b.center.y, top.z))) continue;
+                if (solids.Any(o => o.Contains(top + Vector3.up * OnSurface))) continue;
+                hit = new NavMeshHit { position = top, normal = Vector3.up, distance = distance, hit = true };
+            }
+            return hit.hit;
         }
     }
 

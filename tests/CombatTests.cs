@@ -500,6 +500,13 @@ public class CombatTests : GameTest
         Press(KeyCode.Mouse0);
         Host.Run(5);
         Assert.Equal("Ground", GameObject.Find("BloodPlane(Clone)").transform.parent.name);
+        // Floor planes scatter within about half a unit of the body, just above the floor.
+        foreach (GameObject plane in GameObject.FindGameObjectsWithTag("Untagged"))
+        {
+            if (plane.name != "BloodPlane(Clone)") continue;
+            Vector3 p = plane.transform.position;
+            Assert.True(new Vector2(p.x, p.z - 8).magnitude < 0.6f && p.y > 0 && p.y < 0.05f, p.ToString());
+        }
         GameObject onWall = GameObject.Find("BloodPlaneVertical(Clone)");
         Assert.Same(wall.transform, onWall.transform.parent);
         Assert.True(onWall.GetComponent<DecalCheck>().wallCheck);

@@ -10,6 +10,8 @@ public class LevelTests : GameTest
         scene = SampleScene.Build();
         MapGenerator map = scene.ctrl.GetComponent<MapGenerator>();
         Database db = scene.dBase;
+        // No intro: its dialogue would stop the player's walk.
+        db.playIntroAtStart = false;
 
         Assert.True(map.roomsNumber > 1);
         Assert.Equal(0, map.roomLevel[0]);
@@ -46,6 +48,23 @@ public class LevelTests : GameTest
         Host.Run(50);
         // With no key held, the enemies that have waypoints walk between them.
         Assert.Contains(Enumerable.Range(0, enemies.Length), i => enemies[i].GetComponent<EnemyMoves>().waypoints.Count > 0 && enemies[i].transform.position != start[i]);
+        NoScriptErrors();
+
+        // The player walks from a stair's foot up to the floor above, then back down.
+        foreach (GameObject e in enemies) e.SetActive(false);
+        Transform stairs = parts.First(t => t.name == "Stairs(Clone)" && t.position == map.physVector(map.stairsStart[0]));
+        Vector3 up = stairs.TransformDirection(Vector3.up);
+        PlayerMoves pm = db.player.GetComponent<PlayerMoves>();
+        float floor = stairs.position.y;
+        db.player.transform.position = stairs.TransformPoint(new Vector3(0, -4, 0)) - up;
+        // The camera looks along (-1, -0.77, -1): W/S walk along it, A/D across it.
+        KeyCode[] Keys(Vector3 d) { return new[] { d.x + d.z < 0 ? KeyCode.W : KeyCode.S, d.x - d.z < 0 ? KeyCode.D : KeyCode.A }; }
+        Hold(150, Keys(up));
+        Assert.Equal(floor + 7, db.player.transform.position.y, 1);
+        Assert.Equal(map.stairsStart[0].y + 1, pm.playerLevel);
+        Hold(180, Keys(-up));
+        Assert.Equal(floor, db.player.transform.position.y, 1);
+        Assert.Equal(map.stairsStart[0].y, pm.playerLevel);
         NoScriptErrors();
     }
 
