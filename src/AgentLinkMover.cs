@@ -42,7 +42,7 @@ public class AgentLinkMover : MonoBehaviour {
 			float yOffset = height * 4f * (normalizedTime - normalizedTime * normalizedTime);
 			agent.transform.position = Vector3.Lerp (startPos, endPos, normalizedTime) + yOffset * Vector3.up;
 			Vector3 linkDirection = agent.currentOffMeshLinkData.endPos - agent.currentOffMeshLinkData.startPos;
-			agent.transform.rotation = Quaternion.Euler (linkDirection) * Quaternion.Euler (0f, -90f, 0f);
+			agent.transform.rotation = Quaternion.LookRotation (linkDirection) * Quaternion.Euler (0f, -90f, 0f);
 			normalizedTime += Time.deltaTime / duration;
 			yield return null;
 		}

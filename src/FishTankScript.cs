@@ -57,7 +57,7 @@ public class FishTankScript : MonoBehaviour
     {
         glassAudioS.Play();
 
-        float pointBullet = Mathf.Clamp(transform.InverseTransformPoint(hitPoint).z/Mathf.Abs(sizeZ)*100, 0, 100);
+        float pointBullet = Mathf.Clamp(100-transform.InverseTransformPoint(hitPoint).z/sizeZ*100, 0, 100);
         if(pointBullet < waterLevel)
         {
             waterSpillAudioS.Play();

@@ -17,18 +17,21 @@ public class HoopScript : MonoBehaviour
     {
         Mesh mesh = GetComponent<MeshFilter>().mesh;
         Vector3[] vertices = mesh.vertices;
+        if(ballInside)
+        {
+            if(change < 0.6f)
+            {
+                change += 0.0003f;
+            }
+            else
+            {
+                change = 0.6f;
+            }
+        }
         for(int i = 0; i < vertices.Length; i++)
         {
             if(ballInside)
             {
-                if(change < 0.6f)
-                {
-                    change += 0.0003f;
-                }
-                else
-                {
-                    change = 0.6f;
-                }
                 if(verticesMain[i].z < -0.02f)
                 {
                     vertices[i] = verticesMain[i] + new Vector3(0,change*0.006f,change*0.02f);

@@ -1001,16 +1001,16 @@ public class Movement : MonoBehaviour
     {
         yield return new WaitForSeconds(itemToUse.gameObject.GetComponent<GunItemScript>().reloadTime);
 
-        int shouldMove = itemToUse.gameObject.GetComponent<GunItemScript>().magazineSize;
+        int shouldMove = itemToUse.gameObject.GetComponent<GunItemScript>().magazineSize - itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag;
 
         if(ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType] >= shouldMove)
         {
-            itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag = shouldMove;
+            itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag += shouldMove;
             ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType] -= shouldMove;
         }
         else
         {
-            itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag = ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType];
+            itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag += ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType];
             ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType] = 0;
         }
 

@@ -116,7 +116,7 @@ public class PlayerMoves : MonoBehaviour
 
 		HealthActions();
 
-		if (Input.GetKeyDown(KeyCode.P) || Input.GetButton("JoyStart"))
+		if (Input.GetKeyDown(KeyCode.P) || Input.GetButtonDown("JoyStart"))
 		{
 			SceneManager.LoadScene("SampleScene");
 		}
@@ -313,7 +313,7 @@ public class PlayerMoves : MonoBehaviour
 
 						playerFocusPoint.transform.position = Vector3.Lerp(playerFocusPoint.transform.position, (transform.position - (stickDir * 18)) + new Vector3(0, 3.5f, 0), 0.06f);
 						//Необходимый запас по углу в 10 градусов
-						walkDir = transform.position + (playerFocusPoint.transform.position - transform.position) * 10f;
+						walkDir = (playerFocusPoint.transform.position - transform.position) * 10f;
 
 						GameObject enemyTarget = null;
 						float disBest = 1000f;
@@ -904,6 +904,10 @@ public class PlayerMoves : MonoBehaviour
 				}
 				attackIcon.transform.position = npcHighlited.GetComponent<Movement>().torso.transform.position + new Vector3(0, 4f, 0);
 				attackIcon.transform.GetChild(0).GetComponent<TextMesh>().text = gmButtonHighlight + " " + npcHighlited.transform.name;
+			}
+			else
+			{
+				attackIcon.transform.position = new Vector3(0, 500000, 0);
 			}
 		}
 		else

@@ -111,7 +111,7 @@ public class WeaponItemScript : MonoBehaviour {
 				}
 				if (mMent.transform.tag == "Enemy") {
 					if (other.transform.root.tag == "Player" || other.transform.root.tag == "Friend") {
-						other.transform.root.GetComponent<Movement> ().hp -= 60;
+						other.transform.root.GetComponent<Movement> ().hp -= basePower;
 						Instantiate (bloodEffect, other.GetContact (0).point, Quaternion.LookRotation (mMent.transform.forward));
 						Instantiate (bloodEffect, other.GetContact (0).point, Quaternion.LookRotation (mMent.transform.forward));
 						if (other.transform.root.GetComponent<Movement> ()) {

@@ -100,9 +100,9 @@ public class GunItemScript : MonoBehaviour {
     }
 
     /// <summary>
-    /// Handles one trigger pull. itemUseBlock is set before any other check. The cooldown at the
-    /// end clears it, so each owned call costs timeBetweenShots even when nothing fires. Always
-    /// returns true.
+    /// Handles one trigger pull. itemUseBlock is set before any other check. The cooldown started
+    /// with it clears it, so each unblocked owned call costs timeBetweenShots even when nothing
+    /// fires. Always returns true.
     /// </summary>
     public bool Use() {
         if (GetComponent<ItemScript>().itemOwner != null
@@ -291,11 +291,11 @@ public class GunItemScript : MonoBehaviour {
                                                     currentDamage = damage / 4f * randomMulti;
                                                 }
                                                 hit.transform.root.GetComponent<Movement>().hp -= currentDamage;
-                                                // Points are added on every hit that leaves hp at or
-                                                // below zero, with 0.2 of the points and 0 as the
-                                                // third argument.
-                                                if (hit.transform.root.GetComponent<Movement>().hp <= 0) {
+                                                // A kill scores once, like the player's, with 0.2 of
+                                                // the points and 0 as the third argument.
+                                                if (hit.transform.root.GetComponent<Movement>().hp <= 0 && !hit.transform.root.GetComponent<Movement>().pointsChecked) {
                                                     Ctrl.GetComponent<Database>().AddPoints(hit.transform.root.GetComponent<Movement>().points, hit.transform.root.GetComponent<Movement>().points * 0.2f, 0f, hit.transform.root.transform.position + new Vector3(0f, 4, 0));
+                                                    hit.transform.root.GetComponent<Movement>().pointsChecked = true;
                                                 }
                                                 Instantiate(Ctrl.GetComponent<Database>().bloodEffect, hit.point, Quaternion.LookRotation(-hit.normal));
                                                 Instantiate(hitSmoke, hit.point, Quaternion.LookRotation(hit.normal));
@@ -339,7 +339,7 @@ public class GunItemScript : MonoBehaviour {
                                 // A launcher throws one launchedItem per pellet, whatever the ray
                                 // hit. It starts 0.2 ahead of the tip, moving along forward plus
                                 // 0.8 up, normalized. That is about 39 degrees above the owner's
-                                // facing, at impulse 8.
+                                // facing, at impulse launchedItemPower.
                                 if (GetComponent<ItemScript>().itemType == "launcher") {
                                     if (GetComponent<ItemScript>().itemOwner != null) {
                                         GameObject fr = GetComponent<ItemScript>().itemOwner;
@@ -347,17 +347,17 @@ public class GunItemScript : MonoBehaviour {
                                         // The Rigidbody must be non-kinematic, or the impulse has
                                         // no effect.
                                         gr.GetComponent<Rigidbody>().isKinematic = false;
-                                        gr.GetComponent<Rigidbody>().AddForce((fr.transform.forward + fr.transform.up * 0.8f).normalized * 8f, ForceMode.Impulse);
+                                        gr.GetComponent<Rigidbody>().AddForce((fr.transform.forward + fr.transform.up * 0.8f).normalized * launchedItemPower, ForceMode.Impulse);
                                     }
                                 }
                             }
                         }
                     }
                 }
+                // Started only by the call that set the block, even a failed one, so the block
+                // lifts timeBetweenShots after it was set.
+                StartCoroutine(usingSomething());
             }
-            // Started on every call with an owner, even a blocked or failed one, so the block
-            // always lifts after timeBetweenShots.
-            StartCoroutine(usingSomething());
         }
         return true;
     }

@@ -4,9 +4,14 @@ public class rotateCoverWhenCollision : MonoBehaviour
 {
 
     private bool opened;
+    private Quaternion closedRotation;
+    void Start()
+    {
+        closedRotation = transform.parent.transform.rotation;
+    }
     void Update()
     {
-        if(transform.parent.transform.rotation.x < 0.6 && opened)
+        if((transform.parent.transform.rotation * Quaternion.Inverse(closedRotation)).x < 0.6 && opened)
         {
             transform.parent.transform.Rotate(new Vector3(9.0f, 0, 0), Space.World);
         }

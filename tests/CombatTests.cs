@@ -176,6 +176,10 @@ public class CombatTests : GameTest
         Host.Run(1);
         Assert.Equal(11, rifle.ammoInMag);
         Assert.StartsWith("POINTS 180\nCOMBO 1\n", Hud);
+        // Held, a gun that is no one-clicker fires again the frame after timeBetweenShots: 5 in 30.
+        rifle.oneClicker = false;
+        Hold(30, KeyCode.Mouse0);
+        Assert.Equal(6, rifle.ammoInMag);
         NoScriptErrors();
     }
 
@@ -262,8 +266,9 @@ public class CombatTests : GameTest
         Assert.Equal(5, gun.ammoInMag);
         Assert.Equal(30, me.ammoInStash[0]);
         Host.Run(15);
+        // Only the 7 rounds the magazine lacks leave the stash.
         Assert.Equal(12, gun.ammoInMag);
-        Assert.Equal(18, me.ammoInStash[0]);
+        Assert.Equal(23, me.ammoInStash[0]);
         Assert.Equal(0f, me.reloading);
         NoScriptErrors();
     }
@@ -280,12 +285,14 @@ public class CombatTests : GameTest
         Host.Run(40);
         Press(KeyCode.Mouse0);
         Assert.Equal(11, gun.ammoInMag);
+        gun.ammoInMag = 2;
         Press(KeyCode.R);
         Host.Run(10);
         Press(KeyCode.Mouse0);
-        Assert.Equal(11, gun.ammoInMag);
+        Assert.Equal(2, gun.ammoInMag);
         Host.Run(60);
-        Assert.Equal(5, gun.ammoInMag);
+        // The rounds still in the magazine stay: 2 and the stash's last 5.
+        Assert.Equal(7, gun.ammoInMag);
         Assert.Equal(0, me.ammoInStash[0]);
         Press(KeyCode.R);
         Assert.Equal(0f, me.reloading);

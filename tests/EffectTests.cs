@@ -197,7 +197,11 @@ public class EffectTests : GameTest
         tank.GetComponent<BulletCatcher>().addBullet(new Vector3(3, 0, 0.5f), Vector3.back);
         Assert.True(script.waterSpillAudioS.isPlaying && script.glassAudioS.isPlaying);
         Assert.Equal(tank.transform, tank.transform.Find("WaterSpill(Clone)").parent);
+        // A hole near the top (local z 0 is the full surface) lets out only the water above it.
         Host.Run(200);
+        Assert.Equal(75f, script.waterLevel);
+        tank.GetComponent<BulletCatcher>().addBullet(new Vector3(3, 0, 1.5f), Vector3.back);
+        Host.Run(100);
         Assert.True(fish && script.waterLevel > 37);
         Host.Run(100);
         Assert.Equal(25f, script.waterLevel);
@@ -206,7 +210,7 @@ public class EffectTests : GameTest
         Assert.Equal(1.5f, tank.transform.GetChild(0).localPosition.z, 3);
         Assert.Equal(0.8f, Mat(tank.transform.GetChild(1).gameObject).GetTextureOffset("_BaseMap").x, 3);
         Assert.Empty(tank.GetComponent<BulletCatcher>().bulletPos);
-        tank.GetComponent<BulletCatcher>().addBullet(new Vector3(3, 0, 1.5f), Vector3.back);
+        tank.GetComponent<BulletCatcher>().addBullet(new Vector3(3, 0, 0.5f), Vector3.back);
         Host.Run(5);
         Assert.Equal(25f, script.waterLevel);
         NoScriptErrors();
@@ -507,9 +511,15 @@ public class EffectTests : GameTest
             Box(lids[i], Vector3.one * 2, Vector3.zero, true);
             Add<rotateCoverWhenCollision>(lids[i]);
         }
+        // A cover turned half round about the vertical opens as far.
+        GameObject turned = Obj("Lid", Obj("Cover", null, new Vector3(10, 2, 0)).transform, Vector3.zero);
+        turned.transform.parent.rotation = Quaternion.Euler(0, 180, 0);
+        Box(turned, Vector3.one * 2, Vector3.zero, true);
+        Add<rotateCoverWhenCollision>(turned);
         Host.Run(12);
         Assert.True(can.GetComponent<Rigidbody>().isKinematic);
         Assert.Equal(81f, lids[0].transform.parent.eulerAngles.x, 1);
+        Assert.Equal(81f, Quaternion.Angle(Quaternion.Euler(0, 180, 0), turned.transform.parent.rotation), 1);
         Assert.Equal(Quaternion.identity, lids[1].transform.parent.rotation);
         Solid("Ball", new Vector3(0, 4, 0), 1);
         Host.Run(40);
@@ -555,7 +565,7 @@ public class EffectTests : GameTest
     {
         GameObject net = Obj("Net", null, Vector3.zero);
         Box(net, Vector3.one, Vector3.zero, true);
-        Vector3[] rest = { Vector3.zero, new Vector3(0, 0, -0.5f) };
+        Vector3[] rest = { Vector3.zero, new Vector3(0, 0, -0.5f), new Vector3(0, 0, -0.5f) };
         Add<MeshFilter>(net).sharedMesh.vertices = rest;
         Add<HoopScript>(net);
         GameObject ball = Solid("Ball", new Vector3(0, 5, 0), 0.3f, "Item");
@@ -566,6 +576,8 @@ public class EffectTests : GameTest
         Host.Run(5);
         Vector3[] sagged = net.GetComponent<MeshFilter>().mesh.vertices;
         Assert.True(sagged[0] == rest[0] && sagged[1].z > rest[1].z && sagged[1].y > 0);
+        // The sag grows once a frame, the same for every vertex.
+        Assert.Equal(sagged[1].z, sagged[2].z);
         ball.transform.position = new Vector3(0, 5, 0);
         Host.Run(20);
         Assert.True(Vector3.Distance(rest[1], net.GetComponent<MeshFilter>().mesh.vertices[1]) < 1e-4f);

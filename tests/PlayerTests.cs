@@ -214,6 +214,9 @@ public class PlayerTests : GameTest
         Assert.Equal(3f, Flat(ahead).magnitude, 3);
         Assert.Equal(3.5f, ahead.y, 3);
         Assert.Equal(new Vector3(1000, 1000, 1000), scene.f2.transform.position);
+        // The player keeps facing where the stick aimed.
+        Host.Run(30);
+        Assert.True(Vector3.Angle(player.transform.forward, new Vector3(1, 0, 1)) < 5);
         NoScriptErrors();
     }
 
