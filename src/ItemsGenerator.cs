@@ -744,7 +744,7 @@ public class ItemsGenerator : MonoBehaviour
             {
                 for (int j = 0; j < numWp; j++)
                 {
-                    Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y));
+                    Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x + 1), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y + 1));
                     Vector3 v1 = mGen.physVector(v);
                     GameObject waypoint = Instantiate(waypointPrefab, v1, Quaternion.Euler(0, 0, 0));
                     waypoint.transform.parent = waypointsObject.transform;
@@ -758,7 +758,7 @@ public class ItemsGenerator : MonoBehaviour
             {
                 for (int j = 0; j < numEnemy; j++)
                 {
-                    Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y));
+                    Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x + 1), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y + 1));
                     Vector3 v1 = mGen.physVector(v);
                     GameObject enemy = Instantiate(enemyPrefab, v1, Quaternion.Euler(0, 0, 0));
                     enemy.GetComponent<Movement>().dBase = GetComponent<Database>();

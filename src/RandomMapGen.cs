@@ -15,7 +15,8 @@ public class RandomMapGen : MonoBehaviour
 
     /// <summary>
     /// Indexed by floor and room slot, these hold the inclusive lower and upper corner cells of
-    /// each room. Slots never filled keep the default (0,0) for both corners.
+    /// each room. Slots never filled keep the start (0,0) and get the end (-1,-1), so they hold no
+    /// cell.
     /// </summary>
     Vector2Int[,] roomStart, roomEnd;
 
@@ -63,12 +64,12 @@ public class RandomMapGen : MonoBehaviour
 
         mainStart = new Vector3(Random.Range(0, mainSize - 1), Random.Range(0, mainLevels - 1), Random.Range(0, mainSize - 1));
         int x = 0;
-        if (mainStart.x > mainSize)
+        if (mainStart.x > (mainSize - 1) / 2)
         { x = (int)Random.Range(0, Mathf.Floor((mainSize - 1) / 2)); }
         else 
         { x = (int)Random.Range(Mathf.Ceil((mainSize - 1) / 2), mainSize - 1); }
         int z = 0;
-        if (mainStart.z > mainSize)
+        if (mainStart.z > (mainSize - 1) / 2)
         { z = (int)Random.Range(0, Mathf.Floor((mainSize - 1) / 2)); }
         else
         { z = (int)Random.Range(Mathf.Ceil((mainSize - 1) / 2), mainSize - 1); }
@@ -255,6 +256,10 @@ public class RandomMapGen : MonoBehaviour
 
                     
                 }
+                else
+                {
+                    roomEnd[levels, i] = new Vector2Int(-1, -1);
+                }
             }
         }
         
@@ -271,6 +276,8 @@ public class RandomMapGen : MonoBehaviour
 
         for (int levels = 0; levels < mainLevels; levels++)
         {
+            ltS.Clear();
+            ltE.Clear();
             for (int i = 0; i < roomNumber; i++)
             {
                 // containsL records rooms already written out as (floor, index), so a room
@@ -294,7 +301,7 @@ public class RandomMapGen : MonoBehaviour
                         Debug.Log("room number: " +i + " size " + s+", trying to merge rooms");
                         bool merged = false;
 
-                        for (int j = i+1; j < roomNumber; j++)
+                        for (int j = i+1; j < roomNumber && !merged; j++)
                         {
                             if (j < roomNumber)
                             {
@@ -318,8 +325,8 @@ public class RandomMapGen : MonoBehaviour
                                         else if (roomEnd[levels, j].y == roomStart[levels, i].y - 1 )
                                         {
                                             
-                                            ltS.Add(roomStart[levels, i]);
-                                            ltE.Add(roomEnd[levels, j]);
+                                            ltS.Add(roomStart[levels, j]);
+                                            ltE.Add(roomEnd[levels, i]);
                                             containsL.Add(new Vector2Int(levels, j));
                                             containsL.Add(new Vector2Int(levels, i));
                                             merged = true;
@@ -341,8 +348,8 @@ public class RandomMapGen : MonoBehaviour
                                         else if (roomEnd[levels, j].x == roomStart[levels, i].x - 1 )
                                         {
                                             
-                                            ltS.Add(roomStart[levels, i]);
-                                            ltE.Add(roomEnd[levels, j]);
+                                            ltS.Add(roomStart[levels, j]);
+                                            ltE.Add(roomEnd[levels, i]);
                                             containsL.Add(new Vector2Int(levels, j));
                                             containsL.Add(new Vector2Int(levels, i));
                                             merged = true;
@@ -375,7 +382,7 @@ public class RandomMapGen : MonoBehaviour
                 else
                 {
                     roomStart[levels, i] = new Vector2Int(0, 0);
-                    roomStart[levels, i] = new Vector2Int(0, 0);
+                    roomEnd[levels, i] = new Vector2Int(-1, -1);
                 }
 
             }
@@ -517,7 +524,7 @@ public class RandomMapGen : MonoBehaviour
                         }
                         if (wallMapVertBasic[x, y, (int)Mathf.Floor(z / 2)] == 1)
                         {
-                            if (Random.Range(0, 1) == 0)
+                            if (Random.Range(0, 2) == 0)
                             {
                                 wallMapVertExpand[x, y, z] = 1;
                                 if (Mathf.Floor(z / 2) == z / 2)
@@ -573,7 +580,7 @@ public class RandomMapGen : MonoBehaviour
                         }
                         if (wallMapHorBasic[(int)Mathf.Floor(x / 2), y, z] == 1)
                         {
-                            if (Random.Range(0, 1) == 0)
+                            if (Random.Range(0, 2) == 0)
                             {
                                 wallMapHorExpand[x, y, z] = 1;
                                 if (Mathf.Floor(x / 2) == x / 2)
@@ -676,7 +683,7 @@ public class RandomMapGen : MonoBehaviour
                         }
                         if (wallMapVertBasic[x, y, (int)Mathf.Floor(z / 2)] == 1)
                         {
-                            if (Random.Range(0, 1) == 0)
+                            if (Random.Range(0, 2) == 0)
                             {
                                 wallMapVertExpand[x, y, z] = 1;
                                 if (Mathf.Floor(z / 2) == z / 2)
@@ -731,7 +738,7 @@ public class RandomMapGen : MonoBehaviour
                         }
                         if (wallMapHorBasic[(int)Mathf.Floor(x / 2), y, z] == 1)
                         {
-                            if (Random.Range(0, 1) == 0)
+                            if (Random.Range(0, 2) == 0)
                             {
                                 wallMapHorExpand[x, y, z] = 1;
                                 if (Mathf.Floor(x / 2) == x / 2)
