@@ -174,7 +174,7 @@ public class EnemyMoves : MonoBehaviour
                         mMent.agent.stoppingDistance = 1;
                         //1 set destination to lastknown, run
                         NavMeshHit hit;
-                        NavMesh.SamplePosition(latestTargetPosition, out hit, 10, -1);
+                        NavMesh.SamplePosition(latestTargetPosition, out hit, 10, NavMesh.AllAreas);
                         if (mMent.agent.isOnNavMesh)
                             mMent.agent.destination = hit.position;
                         if (holdPosition == false)
@@ -293,7 +293,7 @@ public class EnemyMoves : MonoBehaviour
                     if (escapePointSelected == false)
                     {
                         NavMeshHit hit;
-                        NavMesh.SamplePosition(transform.position + new Vector3(Random.Range(-100f, 100f), 0, Random.Range(-100f, 100f)), out hit, 300, -1);
+                        NavMesh.SamplePosition(transform.position + new Vector3(Random.Range(-100f, 100f), 0, Random.Range(-100f, 100f)), out hit, 300, NavMesh.AllAreas);
                         if (mMent.agent.isOnNavMesh)
                             mMent.agent.destination = hit.position;
                         escapePointSelected = true;
@@ -540,7 +540,7 @@ public class EnemyMoves : MonoBehaviour
         }
     }
 
-    void ToggleBoxColliders(bool active)
+    void ToggleGravity(bool active)
     {
         foreach (Rigidbody rig in gameObject.GetComponentsInChildren<Rigidbody>())
         {
@@ -605,7 +605,7 @@ public class EnemyMoves : MonoBehaviour
     void CheckSeeHear()
     {
         bool foundTarget = false;
-        float lastDistance = 100000;
+        float closestDistance = 100000;
         for (int i = 0; i < CurrentTargets.Count; i++)
         {
             if (Vector3.Distance(transform.position, CurrentTargets[i].transform.position) < maxSight)
@@ -616,7 +616,6 @@ public class EnemyMoves : MonoBehaviour
                 Vector3 rayEnd1 = CurrentTargets[i].GetComponent<Movement>().head.transform.position;
                 Vector3 rayEnd2 = CurrentTargets[i].GetComponent<Movement>().torso.transform.position;
                 RaycastHit raycasthit;
-                float maxAngleSight = this.maxAngleSight;
 
                 LayerMask layerMask = mMent.dBase.enemySeeExLayers;
                 if (transform.tag == "Enemy")
@@ -632,14 +631,14 @@ public class EnemyMoves : MonoBehaviour
                 {
                     if (raycasthit.transform.tag == "HitBoxHead" || raycasthit.transform.tag == "HitBoxTorso" || raycasthit.transform.tag == "HitBoxLimb")
                     {
-                        if(lastDistance > Vector3.Distance(transform.position, CurrentTargets[i].transform.position))
+                        if(closestDistance > Vector3.Distance(transform.position, CurrentTargets[i].transform.position))
                         {
-                            if (CurrentTargets[i].GetComponent<Movement>().hp > 0 || (CurrentTargets[i].GetComponent<Movement>().hp > -20 && lastDistance == 100000))
+                            if (CurrentTargets[i].GetComponent<Movement>().hp > 0 || (CurrentTargets[i].GetComponent<Movement>().hp > -20 && closestDistance == 100000))
                             {
                                 foundTarget = true;
                                 latestTargetPosition = CurrentTargets[i].transform.position;
                                 currentTarget = CurrentTargets[i];
-                                lastDistance = Vector3.Distance(transform.position, CurrentTargets[i].transform.position);
+                                closestDistance = Vector3.Distance(transform.position, CurrentTargets[i].transform.position);
                             }
                         }
                     }
@@ -648,14 +647,14 @@ public class EnemyMoves : MonoBehaviour
                 {
                     if (raycasthit.transform.tag == "HitBoxHead" || raycasthit.transform.tag == "HitBoxTorso" || raycasthit.transform.tag == "HitBoxLimb")
                     {
-                        if (lastDistance > Vector3.Distance(transform.position, CurrentTargets[i].transform.position))
+                        if (closestDistance > Vector3.Distance(transform.position, CurrentTargets[i].transform.position))
                         {
-                            if (CurrentTargets[i].GetComponent<Movement>().hp > 0 || (CurrentTargets[i].GetComponent<Movement>().hp > -20 && lastDistance == 100000))
+                            if (CurrentTargets[i].GetComponent<Movement>().hp > 0 || (CurrentTargets[i].GetComponent<Movement>().hp > -20 && closestDistance == 100000))
                             {
                                 foundTarget = true;
                                 latestTargetPosition = CurrentTargets[i].transform.position;
                                 currentTarget = CurrentTargets[i];
-                                lastDistance = Vector3.Distance(transform.position, CurrentTargets[i].transform.position);
+                                closestDistance = Vector3.Distance(transform.position, CurrentTargets[i].transform.position);
                             }
                         }
                     }
@@ -687,7 +686,6 @@ public class EnemyMoves : MonoBehaviour
                     Vector3 rayOrigin = mMent.head.transform.position;
                     Vector3 rayEnd = CurrentBodies[i].GetComponent<Movement>().torso.transform.position;
                     RaycastHit raycasthit;
-                    float maxAngleSight = this.maxAngleSight;
 
                     LayerMask layerMask = mMent.dBase.bodySeeExLayers;
 
@@ -749,14 +747,14 @@ public class EnemyMoves : MonoBehaviour
     IEnumerator SearchInWaypoint(float waitTime)
     {
         NavMeshHit hit;
-        NavMesh.SamplePosition(transform.position + new Vector3(UnityEngine.Random.Range(-6f, 6f), 0, UnityEngine.Random.Range(-6f, 6f)), out hit, 10, -1);
+        NavMesh.SamplePosition(transform.position + new Vector3(UnityEngine.Random.Range(-6f, 6f), 0, UnityEngine.Random.Range(-6f, 6f)), out hit, 10, NavMesh.AllAreas);
         if (mMent.hp > 0 && mMent.agent.isOnNavMesh)
             mMent.agent.destination = hit.position;
         mMent.running = 1;
 
         yield return new WaitForSeconds(waitTime / 2);
 
-        NavMesh.SamplePosition(transform.position + new Vector3(UnityEngine.Random.Range(-6f, 6f), 0, UnityEngine.Random.Range(-6f, 6f)), out hit, 10, -1);
+        NavMesh.SamplePosition(transform.position + new Vector3(UnityEngine.Random.Range(-6f, 6f), 0, UnityEngine.Random.Range(-6f, 6f)), out hit, 10, NavMesh.AllAreas);
         if (mMent.hp > 0 && mMent.agent.isOnNavMesh)
             mMent.agent.destination = hit.position;
         mMent.running = 1;

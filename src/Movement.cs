@@ -438,18 +438,18 @@ public class Movement : MonoBehaviour
 
             if(secondSlot != null)
             {
-                GunItemScript gnSc = secondSlot.GetComponent<GunItemScript>();
-                int iam = gnSc.ammoInMag;
-                int ams = ammoInStash[gnSc.ammunitionType];
+                GunItemScript gun = secondSlot.GetComponent<GunItemScript>();
+                int magAmmo = gun.ammoInMag;
+                int stashAmmo = ammoInStash[gun.ammunitionType];
 
                 string mcol = "#FFFFFFFF";
                 string acol = "#FFFFFFFF";
     
-                if(iam <= 0)
+                if(magAmmo <= 0)
                 {
                     mcol = "#FFFFFF50";
                 }
-                if(ams <= 0)
+                if(stashAmmo <= 0)
                 {
                     acol = "#FFFFFF50";
                 }
@@ -459,7 +459,7 @@ public class Movement : MonoBehaviour
                     acol = "#FFFFFF50";
                 }
     
-                Camera.main.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text += "<color=" + mcol + ">" + secondSlot.GetComponent<ItemScript>().itemName + "  " + iam + "</color>" + "<color=" + acol + ">" + "/" + ams + "</color>" + "\n";
+                Camera.main.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text += "<color=" + mcol + ">" + secondSlot.GetComponent<ItemScript>().itemName + "  " + magAmmo + "</color>" + "<color=" + acol + ">" + "/" + stashAmmo + "</color>" + "\n";
             }
             else {Camera.main.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text += "" + ""; }
 
@@ -468,18 +468,18 @@ public class Movement : MonoBehaviour
             {
                 if(gunSlot.GetComponent<GunItemScript>())
                 {
-                GunItemScript gnSc = gunSlot.GetComponent<GunItemScript>();
-                int iam = gnSc.ammoInMag;
-                int ams = ammoInStash[gnSc.ammunitionType];
+                GunItemScript gun = gunSlot.GetComponent<GunItemScript>();
+                int magAmmo = gun.ammoInMag;
+                int stashAmmo = ammoInStash[gun.ammunitionType];
 
                 string mcol = "#FFFFFFFF";
                 string acol = "#FFFFFFFF";
     
-                if(iam <= 0)
+                if(magAmmo <= 0)
                 {
                     mcol = "#FFFFFF50";
                 }
-                if(ams <= 0)
+                if(stashAmmo <= 0)
                 {
                     acol = "#FFFFFF50";
                 }
@@ -489,7 +489,7 @@ public class Movement : MonoBehaviour
                     acol = "#FFFFFF50";
                 }
     
-                Camera.main.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text += "<color=" + mcol + ">" + gunSlot.GetComponent<ItemScript>().itemName + "  " + iam + "</color>" + "<color=" + acol + ">" + "/" + ams + "</color>";
+                Camera.main.transform.GetChild(0).transform.GetChild(0).GetComponent<Text>().text += "<color=" + mcol + ">" + gunSlot.GetComponent<ItemScript>().itemName + "  " + magAmmo + "</color>" + "<color=" + acol + ">" + "/" + stashAmmo + "</color>";
                 }
                 else
                 {
@@ -1001,12 +1001,12 @@ public class Movement : MonoBehaviour
     {
         yield return new WaitForSeconds(itemToUse.gameObject.GetComponent<GunItemScript>().reloadTime);
 
-        int shouldMove = itemToUse.gameObject.GetComponent<GunItemScript>().magazineSize - itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag;
+        int ammoNeeded = itemToUse.gameObject.GetComponent<GunItemScript>().magazineSize - itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag;
 
-        if(ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType] >= shouldMove)
+        if(ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType] >= ammoNeeded)
         {
-            itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag += shouldMove;
-            ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType] -= shouldMove;
+            itemToUse.gameObject.GetComponent<GunItemScript>().ammoInMag += ammoNeeded;
+            ammoInStash[itemToUse.gameObject.GetComponent<GunItemScript>().ammunitionType] -= ammoNeeded;
         }
         else
         {
@@ -1277,7 +1277,7 @@ public class Movement : MonoBehaviour
     {
         if(this.gameObject.tag != "Player")
         {
-            bool change = isVisible;
+            bool wasVisible = isVisible;
             if(torso.transform.position.y < 8f)
             {
                 if(pMoves.playerLevel >= 0)
@@ -1310,7 +1310,7 @@ public class Movement : MonoBehaviour
                 }
                 else{isVisible = false;}
             }
-            if(isVisible != change)
+            if(isVisible != wasVisible)
             {
                 ChangeVisibility();
             }
@@ -1389,14 +1389,14 @@ public class Movement : MonoBehaviour
             {
                 if(hit.transform.tag == "Floor")
                 {
-                    int num = UnityEngine.Random.Range(1, number+1);
-                    for(int i = 1 ; i <= num ; i++)
+                    int splatCount = UnityEngine.Random.Range(1, number+1);
+                    for(int i = 1 ; i <= splatCount ; i++)
                     {
-                        Vector3 newRot = new Vector3(UnityEngine.Random.Range(-40f, 40f), 1f, UnityEngine.Random.Range(-40f, 40f));
+                        Vector3 offset = new Vector3(UnityEngine.Random.Range(-40f, 40f), 1f, UnityEngine.Random.Range(-40f, 40f));
                         int randomTex = UnityEngine.Random.Range(0,dBase.bloodPlaneTexture.Length);
                         GameObject newPlane = Instantiate(dBase.bloodPlane, hit.point, Quaternion.LookRotation(forwardVector,hit.normal));
                         newPlane.transform.rotation = Quaternion.FromToRotation(newPlane.transform.up, hit.normal)*newPlane.transform.rotation;
-                        newPlane.transform.localPosition += newPlane.transform.InverseTransformVector(newRot);
+                        newPlane.transform.localPosition += newPlane.transform.InverseTransformVector(offset);
                         newPlane.GetComponent<MeshRenderer>().material.SetTexture("_BaseMap", dBase.bloodPlaneTexture[randomTex]);
                         newPlane.transform.parent = hit.transform;
                     }
@@ -1409,12 +1409,12 @@ public class Movement : MonoBehaviour
             {
                 if(hit.transform.tag == "Wall" || hit.transform.tag == "WallBottom")
                 {
-                    int num = UnityEngine.Random.Range(1, number+1);
-                    for(int i = 1 ; i <= num ; i++)
+                    int splatCount = UnityEngine.Random.Range(1, number+1);
+                    for(int i = 1 ; i <= splatCount ; i++)
                     {
-                        Vector3 newRot = forwardVector*0.2f + hit.transform.forward*UnityEngine.Random.Range(-1f,2f);
+                        Vector3 offset = forwardVector*0.2f + hit.transform.forward*UnityEngine.Random.Range(-1f,2f);
                         int randomTex = UnityEngine.Random.Range(0,dBase.bloodPlaneTextureWall.Length);
-                        GameObject newPlane = Instantiate(dBase.bloodPlaneVertical, hit.point + newRot, Quaternion.LookRotation(hit.normal,Vector3.up));
+                        GameObject newPlane = Instantiate(dBase.bloodPlaneVertical, hit.point + offset, Quaternion.LookRotation(hit.normal,Vector3.up));
                         newPlane.GetComponent<MeshRenderer>().material.SetTexture("_BaseMap", dBase.bloodPlaneTextureWall[randomTex]);
                         newPlane.transform.parent = hit.transform;
                         newPlane.GetComponent<DecalCheck>().wallCheck = true;

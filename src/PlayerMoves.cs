@@ -25,7 +25,7 @@ public class PlayerMoves : MonoBehaviour
 	private Vector2 middlePressedPoint;
 	private Vector2 rightPressedPoint;
 	public float powerBar;
-	private float temps2;
+	private float rightPressedTime;
 	public int playerLevel;
 
 	private Vector3 walkTarget;
@@ -77,7 +77,7 @@ public class PlayerMoves : MonoBehaviour
 		cameraFocusPoint = transform.position;
 		mainCam.transform.position = cameraFocusPoint + cameraOffset;
 
-		if (controlsImage.gameObject.activeSelf)
+		if (controlsImage.activeSelf)
 		{
 			Camera.main.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
 		}
@@ -177,7 +177,7 @@ public class PlayerMoves : MonoBehaviour
 					}
 				}
 				//Ищет точку по нажатию на кнопку перемещения
-				if (NavMesh.SamplePosition(transform.position + new Vector3(0, heightL, 0) + (1.5f * Vector3.Normalize(walkDir)), out NavMeshHit hit, 2f, -1) && mMent.agent.isOnOffMeshLink != true && mMent.meleeAttacking <= 0)
+				if (NavMesh.SamplePosition(transform.position + new Vector3(0, heightL, 0) + (1.5f * Vector3.Normalize(walkDir)), out NavMeshHit hit, 2f, NavMesh.AllAreas) && mMent.agent.isOnOffMeshLink != true && mMent.meleeAttacking <= 0)
 				{
 					walkTarget = hit.position;
 					mMent.agent.destination = walkTarget;
@@ -588,11 +588,11 @@ public class PlayerMoves : MonoBehaviour
 		{
 			if (Input.GetMouseButtonDown(1))
 			{
-				temps2 = Time.time;
+				rightPressedTime = Time.time;
 				rightPressedPoint = Input.mousePosition;
 			}
 
-			if (Input.GetMouseButton(1) && Time.time - temps2 > 0.15) 
+			if (Input.GetMouseButton(1) && Time.time - rightPressedTime > 0.15) 
 			{
 				cineCam.m_XAxis.m_MaxSpeed = 200;
 				cameraAngle = (Input.mousePosition.x - rightPressedPoint.x) / 80;
@@ -630,14 +630,14 @@ public class PlayerMoves : MonoBehaviour
 
 		if (Input.GetKeyDown(KeyCode.M))
 		{
-			if (controlsImage.gameObject.activeSelf)
+			if (controlsImage.activeSelf)
 			{
-				controlsImage.gameObject.SetActive(false);
+				controlsImage.SetActive(false);
 				Camera.main.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(true);
 			}
 			else
 			{
-				controlsImage.gameObject.SetActive(true);
+				controlsImage.SetActive(true);
 				Camera.main.transform.GetChild(0).transform.GetChild(0).gameObject.SetActive(false);
 			}
 		}
@@ -760,7 +760,7 @@ public class PlayerMoves : MonoBehaviour
 
 					if (activitySide) 
 					{
-						if (NavMesh.SamplePosition(activityHighlited.GetComponent<ActivityScript>().endPointInversed, out NavMeshHit hit, 8, -1))
+						if (NavMesh.SamplePosition(activityHighlited.GetComponent<ActivityScript>().endPointInversed, out NavMeshHit hit, 8, NavMesh.AllAreas))
 						{
 							walkTarget = hit.position;
 							mMent.agent.destination = walkTarget;
@@ -775,7 +775,7 @@ public class PlayerMoves : MonoBehaviour
 					{
 						if (!activitySide)
 						{
-							if (NavMesh.SamplePosition(activityHighlited.GetComponent<ActivityScript>().startPointInversed, out NavMeshHit hit, 8, -1))
+							if (NavMesh.SamplePosition(activityHighlited.GetComponent<ActivityScript>().startPointInversed, out NavMeshHit hit, 8, NavMesh.AllAreas))
 							{
 								walkTarget = hit.position;
 								mMent.agent.destination = walkTarget;
