@@ -63,17 +63,17 @@ public class RandomMapGen : MonoBehaviour
         mainSize = Random.Range(7, 10);
 
         mainStart = new Vector3(Random.Range(0, mainSize - 1), Random.Range(0, mainLevels - 1), Random.Range(0, mainSize - 1));
-        int x = 0;
+        int finishX = 0;
         if (mainStart.x > (mainSize - 1) / 2)
-        { x = (int)Random.Range(0, Mathf.Floor((mainSize - 1) / 2)); }
+        { finishX = (int)Random.Range(0, Mathf.Floor((mainSize - 1) / 2)); }
         else 
-        { x = (int)Random.Range(Mathf.Ceil((mainSize - 1) / 2), mainSize - 1); }
-        int z = 0;
+        { finishX = (int)Random.Range(Mathf.Ceil((mainSize - 1) / 2), mainSize - 1); }
+        int finishZ = 0;
         if (mainStart.z > (mainSize - 1) / 2)
-        { z = (int)Random.Range(0, Mathf.Floor((mainSize - 1) / 2)); }
+        { finishZ = (int)Random.Range(0, Mathf.Floor((mainSize - 1) / 2)); }
         else
-        { z = (int)Random.Range(Mathf.Ceil((mainSize - 1) / 2), mainSize - 1); }
-        mainFinish = new Vector3(x, Random.Range(0, mainLevels - 1), z);
+        { finishZ = (int)Random.Range(Mathf.Ceil((mainSize - 1) / 2), mainSize - 1); }
+        mainFinish = new Vector3(finishX, Random.Range(0, mainLevels - 1), finishZ);
         // This is the number of room slots per floor, not the number of rooms placed. Placement
         // stops once a floor has no free cells.
         roomNumber = 40;
@@ -112,17 +112,17 @@ public class RandomMapGen : MonoBehaviour
         {
             // This holds the free cells of the current floor, and a cell leaves the list once a
             // room owns it.
-            List<Vector2Int> LtVibr = new List<Vector2Int>();
+            List<Vector2Int> freeCells = new List<Vector2Int>();
             for (int x = 0; x < mainSize; x++)
             {
                 for (int y = 0; y < mainSize; y++)
                 {
-                    LtVibr.Add(new Vector2Int(x, y));
+                    freeCells.Add(new Vector2Int(x, y));
                 }
             }
             for (int i = 0; i < roomNumber; i++)
             {
-                if (LtVibr.Count != 0)
+                if (freeCells.Count != 0)
                 {
                     if (i == 0)
                     {
@@ -136,9 +136,9 @@ public class RandomMapGen : MonoBehaviour
                             for (int y = roomStart[levels, i].y; y <= roomEnd[levels, i].y; y++)
                             {
                                 
-                                if (LtVibr.Contains(new Vector2Int(x, y)))
+                                if (freeCells.Contains(new Vector2Int(x, y)))
                                 {
-                                    LtVibr.Remove(new Vector2Int(x, y));
+                                    freeCells.Remove(new Vector2Int(x, y));
                                 }
                             }
                         }
@@ -146,48 +146,48 @@ public class RandomMapGen : MonoBehaviour
                     }
                     else
                     {
-                        roomStart[levels, i] = LtVibr[Random.Range(0, LtVibr.Count - 1)];
+                        roomStart[levels, i] = freeCells[Random.Range(0, freeCells.Count - 1)];
 
                         // If the diagonal neighbour is already taken, the start is rerolled up to
                         // three times so rooms tend to start where they can grow. The third result
                         // is kept whatever it is.
-                        if (roomStart[levels, i].x < mainSize - 1 && roomStart[levels, i].y < mainSize - 1 && !(LtVibr.Contains(new Vector2Int((roomStart[levels, i].x + 1), (roomStart[levels, i].y + 1)))))
-                        { roomStart[levels, i] = LtVibr[Random.Range(0, LtVibr.Count - 1)]; }
-                        if (roomStart[levels, i].x < mainSize - 1 && roomStart[levels, i].y < mainSize - 1 && !(LtVibr.Contains(new Vector2Int((roomStart[levels, i].x + 1), (roomStart[levels, i].y + 1)))))
-                        { roomStart[levels, i] = LtVibr[Random.Range(0, LtVibr.Count - 1)]; }
-                        if (roomStart[levels, i].x < mainSize - 1 && roomStart[levels, i].y < mainSize - 1 && !(LtVibr.Contains(new Vector2Int((roomStart[levels, i].x + 1), (roomStart[levels, i].y + 1)))))
-                        { roomStart[levels, i] = LtVibr[Random.Range(0, LtVibr.Count - 1)]; }
+                        if (roomStart[levels, i].x < mainSize - 1 && roomStart[levels, i].y < mainSize - 1 && !(freeCells.Contains(new Vector2Int((roomStart[levels, i].x + 1), (roomStart[levels, i].y + 1)))))
+                        { roomStart[levels, i] = freeCells[Random.Range(0, freeCells.Count - 1)]; }
+                        if (roomStart[levels, i].x < mainSize - 1 && roomStart[levels, i].y < mainSize - 1 && !(freeCells.Contains(new Vector2Int((roomStart[levels, i].x + 1), (roomStart[levels, i].y + 1)))))
+                        { roomStart[levels, i] = freeCells[Random.Range(0, freeCells.Count - 1)]; }
+                        if (roomStart[levels, i].x < mainSize - 1 && roomStart[levels, i].y < mainSize - 1 && !(freeCells.Contains(new Vector2Int((roomStart[levels, i].x + 1), (roomStart[levels, i].y + 1)))))
+                        { roomStart[levels, i] = freeCells[Random.Range(0, freeCells.Count - 1)]; }
                       
 
 
                         // This adds 2 or 3 extra cells, so a room spans 3 or 4 cells. It is
                         // clipped to end at the last column. For example, a start at x 7 on a
-                        // size-9 grid gives xx = 9-1-7 = 1.
-                        int xx = Random.Range(2, 4);
-                        if ((roomStart[levels, i].x + xx) >= mainSize) 
-                        { xx = mainSize - 1 - roomStart[levels, i].x; }
-                        int yy = Random.Range(2, 4);
-                        if ((roomStart[levels, i].y + yy) >= mainSize) 
-                        { yy = mainSize - 1 - roomStart[levels, i].y; }
-                        // This shrinks xx and yy to stop before the first occupied cell met in the
+                        // size-9 grid gives extraX = 9-1-7 = 1.
+                        int extraX = Random.Range(2, 4);
+                        if ((roomStart[levels, i].x + extraX) >= mainSize) 
+                        { extraX = mainSize - 1 - roomStart[levels, i].x; }
+                        int extraY = Random.Range(2, 4);
+                        if ((roomStart[levels, i].y + extraY) >= mainSize) 
+                        { extraY = mainSize - 1 - roomStart[levels, i].y; }
+                        // This shrinks extraX and extraY to stop before the first occupied cell met in the
                         // scan, so the room keeps clear of cells claimed earlier.
-                        for (int x = 0; x <= xx; x++)
+                        for (int x = 0; x <= extraX; x++)
                         { 
-                            for (int y = 0; y <= yy; y++)
+                            for (int y = 0; y <= extraY; y++)
                             {
                                 
-                                if (!LtVibr.Contains(new Vector2Int((roomStart[levels, i].x + x), (roomStart[levels, i].y + y))))
+                                if (!freeCells.Contains(new Vector2Int((roomStart[levels, i].x + x), (roomStart[levels, i].y + y))))
                                 { 
-                                    if (x <= xx)
+                                    if (x <= extraX)
                                     {
-                                        xx = x - 1;
-                                        if (xx < 0) { xx = 0; }
+                                        extraX = x - 1;
+                                        if (extraX < 0) { extraX = 0; }
                                     }
 
-                                    if (y <= yy)
+                                    if (y <= extraY)
                                     {
-                                        yy = y - 1;
-                                        if (yy < 0) { yy = 0; }
+                                        extraY = y - 1;
+                                        if (extraY < 0) { extraY = 0; }
                                     }
 
                                     
@@ -195,14 +195,14 @@ public class RandomMapGen : MonoBehaviour
 
                             }
                         }
-                        roomEnd[levels, i] = new Vector2Int(roomStart[levels, i].x + xx, roomStart[levels, i].y + yy);
+                        roomEnd[levels, i] = new Vector2Int(roomStart[levels, i].x + extraX, roomStart[levels, i].y + extraY);
                         for (int x = roomStart[levels, i].x; x <= roomEnd[levels, i].x; x++)
                         {
                             for (int y = roomStart[levels, i].y; y <= roomEnd[levels, i].y; y++)
                             {
-                                if (LtVibr.Contains(new Vector2Int(x, y)))
+                                if (freeCells.Contains(new Vector2Int(x, y)))
                                 {
-                                    LtVibr.Remove(new Vector2Int(x, y));
+                                    freeCells.Remove(new Vector2Int(x, y));
 
                                    
 
@@ -216,33 +216,33 @@ public class RandomMapGen : MonoBehaviour
                         if (roomStart[levels, i] == roomEnd[levels, i] && roomStart[levels, i].x != 0)
                         {
                             
-                            if (LtVibr.Contains(new Vector2Int(roomStart[levels, i].x-1, roomStart[levels, i].y)))
+                            if (freeCells.Contains(new Vector2Int(roomStart[levels, i].x-1, roomStart[levels, i].y)))
                             {
                                 roomStart[levels, i] = new Vector2Int(roomStart[levels, i].x - 1, roomStart[levels, i].y);
-                                LtVibr.Remove(roomStart[levels, i]);
+                                freeCells.Remove(roomStart[levels, i]);
                             }
                             else if (roomStart[levels, i].x != mainSize - 1)
                             {
                                 
-                                if (LtVibr.Contains(new Vector2Int(roomStart[levels, i].x + 1, roomStart[levels, i].y)))
+                                if (freeCells.Contains(new Vector2Int(roomStart[levels, i].x + 1, roomStart[levels, i].y)))
                                 {
                                     roomEnd[levels, i] = new Vector2Int(roomStart[levels, i].x + 1, roomStart[levels, i].y);
-                                    LtVibr.Remove(roomEnd[levels, i]);
+                                    freeCells.Remove(roomEnd[levels, i]);
                                 }
                                 else if (roomStart[levels, i].y != 0)
                                 {
-                                    if (LtVibr.Contains(new Vector2Int(roomStart[levels, i].x, roomStart[levels, i].y -1)))
+                                    if (freeCells.Contains(new Vector2Int(roomStart[levels, i].x, roomStart[levels, i].y -1)))
                                     {
                                         roomStart[levels, i] = new Vector2Int(roomStart[levels, i].x, roomStart[levels, i].y - 1);
-                                        LtVibr.Remove(roomStart[levels, i]);
+                                        freeCells.Remove(roomStart[levels, i]);
                                     }
                                     else if (roomStart[levels, i].y != mainSize - 1)
                                     {
                                         
-                                        if (LtVibr.Contains(new Vector2Int(roomStart[levels, i].x, roomStart[levels, i].y + 1)))
+                                        if (freeCells.Contains(new Vector2Int(roomStart[levels, i].x, roomStart[levels, i].y + 1)))
                                         {
                                             roomEnd[levels, i] = new Vector2Int(roomStart[levels, i].x, roomStart[levels, i].y + 1);
-                                            LtVibr.Remove(roomEnd[levels, i]);
+                                            freeCells.Remove(roomEnd[levels, i]);
                                             
                                         }
                                     }
@@ -270,35 +270,35 @@ public class RandomMapGen : MonoBehaviour
     /// </summary>
     void RoomsMerge()
     {
-        List<Vector2Int> ltS = new List<Vector2Int>();
-        List<Vector2Int> ltE = new List<Vector2Int>();
-        List<Vector2Int> containsL = new List<Vector2Int>();
+        List<Vector2Int> newStarts = new List<Vector2Int>();
+        List<Vector2Int> newEnds = new List<Vector2Int>();
+        List<Vector2Int> handledRooms = new List<Vector2Int>();
 
         for (int levels = 0; levels < mainLevels; levels++)
         {
-            ltS.Clear();
-            ltE.Clear();
+            newStarts.Clear();
+            newEnds.Clear();
             for (int i = 0; i < roomNumber; i++)
             {
-                // containsL records rooms already written out as (floor, index), so a room
+                // handledRooms records rooms already written out as (floor, index), so a room
                 // absorbed into a merge is not added again.
-                if (!containsL.Contains(new Vector2Int(levels, i)))
+                if (!handledRooms.Contains(new Vector2Int(levels, i)))
                 {
                     // The area uses inclusive corners. For example, start (2,3) and end (4,4) give
                     // 3 * 2 = 6 cells, so a merge is attempted.
-                    int s = (roomEnd[levels, i].x - roomStart[levels, i].x + 1) * (roomEnd[levels, i].y - roomStart[levels, i].y + 1);
+                    int area = (roomEnd[levels, i].x - roomStart[levels, i].x + 1) * (roomEnd[levels, i].y - roomStart[levels, i].y + 1);
 
-                    if (s>6)
+                    if (area>6)
                     {
-                        Debug.Log("room number: "+ i+ "size "+s+ ", room is the same");
-                        containsL.Add(new Vector2Int(levels, i));
-                        ltS.Add(roomStart[levels, i]);
-                        ltE.Add(roomEnd[levels, i]);
+                        Debug.Log("room number: "+ i+ "size "+area+ ", room is the same");
+                        handledRooms.Add(new Vector2Int(levels, i));
+                        newStarts.Add(roomStart[levels, i]);
+                        newEnds.Add(roomEnd[levels, i]);
                         
                     }
                     else
                     {
-                        Debug.Log("room number: " +i + " size " + s+", trying to merge rooms");
+                        Debug.Log("room number: " +i + " size " + area+", trying to merge rooms");
                         bool merged = false;
 
                         for (int j = i+1; j < roomNumber && !merged; j++)
@@ -315,20 +315,20 @@ public class RandomMapGen : MonoBehaviour
                                         if (roomEnd[levels, i].y == roomStart[levels, j].y - 1 )
                                         {
                                             
-                                            ltS.Add(roomStart[levels, i]);
-                                            ltE.Add(roomEnd[levels, j]);
-                                            containsL.Add(new Vector2Int(levels, i));
-                                            containsL.Add(new Vector2Int(levels, j));
+                                            newStarts.Add(roomStart[levels, i]);
+                                            newEnds.Add(roomEnd[levels, j]);
+                                            handledRooms.Add(new Vector2Int(levels, i));
+                                            handledRooms.Add(new Vector2Int(levels, j));
                                             merged = true;
                                             Debug.Log("room merged");
                                         }
                                         else if (roomEnd[levels, j].y == roomStart[levels, i].y - 1 )
                                         {
                                             
-                                            ltS.Add(roomStart[levels, j]);
-                                            ltE.Add(roomEnd[levels, i]);
-                                            containsL.Add(new Vector2Int(levels, j));
-                                            containsL.Add(new Vector2Int(levels, i));
+                                            newStarts.Add(roomStart[levels, j]);
+                                            newEnds.Add(roomEnd[levels, i]);
+                                            handledRooms.Add(new Vector2Int(levels, j));
+                                            handledRooms.Add(new Vector2Int(levels, i));
                                             merged = true;
                                             Debug.Log("room merged");
                                         }
@@ -338,20 +338,20 @@ public class RandomMapGen : MonoBehaviour
                                         if (roomEnd[levels, i].x == roomStart[levels, j].x - 1 )
                                         {
                                             
-                                            ltS.Add(roomStart[levels, i]);
-                                            ltE.Add(roomEnd[levels, j]);
-                                            containsL.Add(new Vector2Int(levels, i));
-                                            containsL.Add(new Vector2Int(levels, j));
+                                            newStarts.Add(roomStart[levels, i]);
+                                            newEnds.Add(roomEnd[levels, j]);
+                                            handledRooms.Add(new Vector2Int(levels, i));
+                                            handledRooms.Add(new Vector2Int(levels, j));
                                             merged = true;
                                             Debug.Log("room merged");
                                         }
                                         else if (roomEnd[levels, j].x == roomStart[levels, i].x - 1 )
                                         {
                                             
-                                            ltS.Add(roomStart[levels, j]);
-                                            ltE.Add(roomEnd[levels, i]);
-                                            containsL.Add(new Vector2Int(levels, j));
-                                            containsL.Add(new Vector2Int(levels, i));
+                                            newStarts.Add(roomStart[levels, j]);
+                                            newEnds.Add(roomEnd[levels, i]);
+                                            handledRooms.Add(new Vector2Int(levels, j));
+                                            handledRooms.Add(new Vector2Int(levels, i));
                                             merged = true;
                                             Debug.Log("room merged");
                                         }
@@ -363,9 +363,9 @@ public class RandomMapGen : MonoBehaviour
                         if (!merged)
                         {
                             Debug.Log("room number: " + i + " merge failure, room stays the same");
-                            containsL.Add(new Vector2Int(levels, i));
-                            ltS.Add(roomStart[levels, i]);
-                            ltE.Add(roomEnd[levels, i]);
+                            handledRooms.Add(new Vector2Int(levels, i));
+                            newStarts.Add(roomStart[levels, i]);
+                            newEnds.Add(roomEnd[levels, i]);
                         }
                     }
 
@@ -374,10 +374,10 @@ public class RandomMapGen : MonoBehaviour
             // Results are written back in list order, so room indices shift down after each merge.
             for (int i = 0; i < roomNumber; i++)
             {
-                if (i < ltS.Count)
+                if (i < newStarts.Count)
                 {
-                    roomStart[levels, i] = ltS[i];
-                    roomEnd[levels, i] = ltE[i];
+                    roomStart[levels, i] = newStarts[i];
+                    roomEnd[levels, i] = newEnds[i];
                 }
                 else
                 {
@@ -438,16 +438,16 @@ public class RandomMapGen : MonoBehaviour
         {
             for (int i = 0; i < roomNumber; i++)
             {
-                int dNumb = 0;
+                int openingCount = 0;
                 for (int x = roomStart[levels, i].x; x <= roomEnd[levels, i].x; x++)
                 {
                     for (int y = roomStart[levels, i].y; y <= roomEnd[levels, i].y; y++)
                     {
                        
-                        if ( dNumb < 1)
+                        if ( openingCount < 1)
                         {
                             float chance = Random.Range(0f, 100f);
-                            if (x == roomEnd[levels, i].x && y == roomEnd[levels, i].y && dNumb == 0)
+                            if (x == roomEnd[levels, i].x && y == roomEnd[levels, i].y && openingCount == 0)
                             {
                                
                                 chance = 0;
@@ -462,28 +462,28 @@ public class RandomMapGen : MonoBehaviour
                                 }
                                 // When a cell touches several sides, edges are tried left, right,
                                 // down, up, and the first one that exists wins.
-                                if (x > 0 && dNumb < 1 && x == roomStart[levels, i].x)
+                                if (x > 0 && openingCount < 1 && x == roomStart[levels, i].x)
                                 {
                                     wallMapVertBasic[x - 1, levels, y] = doorWall;
-                                    dNumb++;
+                                    openingCount++;
                                 }
-                                if (x < mainSize - 1 && dNumb < 1 && x == roomEnd[levels, i].x)
+                                if (x < mainSize - 1 && openingCount < 1 && x == roomEnd[levels, i].x)
                                 {
                                     wallMapVertBasic[x, levels, y] = doorWall;
-                                    dNumb++;
+                                    openingCount++;
                                 }
                                 
                                
                                 
-                                if (y > 0 && dNumb < 1 && y == roomStart[levels, i].y)
+                                if (y > 0 && openingCount < 1 && y == roomStart[levels, i].y)
                                 {
                                     wallMapHorBasic[x, levels, y-1] = doorWall;
-                                    dNumb++;
+                                    openingCount++;
                                 }
-                                if (y < mainSize - 1 && dNumb < 1 && y == roomEnd[levels, i].y)
+                                if (y < mainSize - 1 && openingCount < 1 && y == roomEnd[levels, i].y)
                                 {
                                     wallMapHorBasic[x, levels, y] = doorWall;
-                                    dNumb++;
+                                    openingCount++;
                                 }
                                
                             }
@@ -775,22 +775,22 @@ public class RandomMapGen : MonoBehaviour
     }
 
     /// <summary>
-    /// Here levels walks grid columns and i walks floors. Cell (levels, i, x) is centred at world
-    /// (90 - 6*levels, 7*i, -6*x). For example, column 2, floor 1, row 3 is at (78, 7, -18).
+    /// Cell (column, floor, row) is centred at world (90 - 6*column, 7*floor, -6*row). For example,
+    /// column 2, floor 1, row 3 is at (78, 7, -18).
     /// </summary>
     void CreateWalls()
     {
-        for (int levels = 0; levels <mainSize;  levels++)
+        for (int column = 0; column <mainSize;  column++)
         {
-            for (int i = 0; i < mainLevels; i++)
+            for (int floor = 0; floor < mainLevels; floor++)
             {
-                for (int x = 0; x < mainSize; x++)
+                for (int row = 0; row < mainSize; row++)
                 {
                     // Cells are 6 units apart and floors are 7 apart. Walls sit 3.5 units from the
                     // centre, and the two halves of an edge sit at ±1.5 along it.
-                    float xplan = 90 - 6 * levels;
-                    float yplan = 7 * i;
-                    float zplan = -6 * x;
+                    float xplan = 90 - 6 * column;
+                    float yplan = 7 * floor;
+                    float zplan = -6 * row;
 
                     Instantiate(floorPrefab, new Vector3(xplan, yplan, zplan), Quaternion.Euler(-90, 0, 0));
 
@@ -798,26 +798,26 @@ public class RandomMapGen : MonoBehaviour
 
                     // The outer grid border is always walled on both halves, since the expanded
                     // maps have no slot for it.
-                    if (levels == 0)
+                    if (column == 0)
                     {
                         Instantiate(wallPrefab, new Vector3(xplan + 3.5f, yplan, zplan + 1.5f), Quaternion.Euler(-90, 270, 0));
                         Instantiate(wallPrefab, new Vector3(xplan + 3.5f, yplan, zplan - 1.5f), Quaternion.Euler(-90, 270, 0));
                     }
                     else
                     {
-                        // Edge levels-1 lies toward the previous column, 6 units in +x, so its
-                        // wall goes at +3.5. Half x*2 is the +z half and x*2+1 is the -z half.
-                        if (wallMapVertExpand[levels - 1, i, x * 2] == 2)
+                        // Edge column-1 lies toward the previous column, 6 units in +x, so its
+                        // wall goes at +3.5. Half row*2 is the +z half and row*2+1 is the -z half.
+                        if (wallMapVertExpand[column - 1, floor, row * 2] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan + 3.5f, yplan, zplan + 1.5f), Quaternion.Euler(-90, 270, 0));
                         }
-                        if (wallMapVertExpand[levels - 1, i, x * 2 + 1] == 2)
+                        if (wallMapVertExpand[column - 1, floor, row * 2 + 1] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan + 3.5f, yplan, zplan - 1.5f), Quaternion.Euler(-90, 270, 0));
                         }
                     }
 
-                    if (levels == mainSize - 1)
+                    if (column == mainSize - 1)
                     {
                         Instantiate(wallPrefab, new Vector3(xplan - 3.5f, yplan, zplan + 1.5f), Quaternion.Euler(-90, 90, 0));
                         Instantiate(wallPrefab, new Vector3(xplan - 3.5f, yplan, zplan - 1.5f), Quaternion.Euler(-90, 90, 0));
@@ -827,47 +827,47 @@ public class RandomMapGen : MonoBehaviour
                         // A shared edge is built from both neighbouring cells. Cell c puts its
                         // piece at 86.5-6c and cell c+1 puts its piece at 87.5-6c, so each side
                         // gets its own piece 1 unit apart.
-                        if (wallMapVertExpand[levels, i, x * 2] == 2)
+                        if (wallMapVertExpand[column, floor, row * 2] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan - 3.5f, yplan, zplan + 1.5f), Quaternion.Euler(-90, 90, 0));
                         }
-                        if (wallMapVertExpand[levels, i, x * 2 + 1] == 2)
+                        if (wallMapVertExpand[column, floor, row * 2 + 1] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan - 3.5f, yplan, zplan - 1.5f), Quaternion.Euler(-90, 90, 0));
                         }
                     }
 
-                    if (x == 0)
+                    if (row == 0)
                     {
                         Instantiate(wallPrefab, new Vector3(xplan - 1.5f, yplan, zplan + 3.5f), Quaternion.Euler(-90, 180, 0));
                         Instantiate(wallPrefab, new Vector3(xplan + 1.5f, yplan, zplan + 3.5f), Quaternion.Euler(-90, 0, 180));
                     }
                     else
                     {
-                        // The row x-1 edge lies 6 units toward +z, so its wall goes at +3.5. Half
-                        // levels*2 is the -x half and levels*2+1 is the +x half.
-                        if (wallMapHorExpand[levels * 2, i, x - 1] == 2)
+                        // The row-1 edge lies 6 units toward +z, so its wall goes at +3.5. Half
+                        // column*2 is the -x half and column*2+1 is the +x half.
+                        if (wallMapHorExpand[column * 2, floor, row - 1] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan - 1.5f, yplan, zplan + 3.5f), Quaternion.Euler(-90, 180, 0));
                         }
-                        if (wallMapHorExpand[levels * 2 + 1, i, x - 1] == 2)
+                        if (wallMapHorExpand[column * 2 + 1, floor, row - 1] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan + 1.5f, yplan, zplan + 3.5f), Quaternion.Euler(-90, 0, 180));
                         }
                     }
 
-                    if (x == mainSize - 1)
+                    if (row == mainSize - 1)
                     {
                         Instantiate(wallPrefab, new Vector3(xplan - 1.5f, yplan, zplan - 3.5f), Quaternion.Euler(-90, 0, 0));
                         Instantiate(wallPrefab, new Vector3(xplan + 1.5f, yplan, zplan - 3.5f), Quaternion.Euler(-90, 0, 0));
                     }
                     else
                     {
-                        if (wallMapHorExpand[levels * 2, i, x] == 2)
+                        if (wallMapHorExpand[column * 2, floor, row] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan - 1.5f, yplan, zplan - 3.5f), Quaternion.Euler(-90, 0, 0));
                         }
-                        if (wallMapHorExpand[levels * 2 + 1, i, x] == 2)
+                        if (wallMapHorExpand[column * 2 + 1, floor, row] == 2)
                         {
                             Instantiate(wallPrefab, new Vector3(xplan + 1.5f, yplan, zplan - 3.5f), Quaternion.Euler(-90, 0, 0));
                         }
