@@ -53,23 +53,23 @@ public class ItemsGenerator : MonoBehaviour
                     //FLOOR
                     if (mGen.floorPresent[x,y,z]==3 && y<mGen.mainLevels-1 && mGen.floorPresent[x,y+1,z]==0)
                     {
-                        GameObject g1 = Instantiate(floorPrefab, new Vector3(px, pyUp, pz), Quaternion.Euler(-90, -90, 0));
-                        g1.transform.parent = this.GetComponent<Database>().levels[y + 1].transform;
+                        GameObject upperFloorTile = Instantiate(floorPrefab, new Vector3(px, pyUp, pz), Quaternion.Euler(-90, -90, 0));
+                        upperFloorTile.transform.parent = this.GetComponent<Database>().levels[y + 1].transform;
                     }
                     if (mGen.floorPresent[x, y, z] == 1 || mGen.floorPresent[x, y, z] == 2)
                     {
-                        GameObject g1 = Instantiate(floorPrefab, new Vector3(px, py, pz), Quaternion.Euler(-90, -90, 0));
-                        g1.transform.parent = this.GetComponent<Database>().levels[y].transform;
+                        GameObject floorTile = Instantiate(floorPrefab, new Vector3(px, py, pz), Quaternion.Euler(-90, -90, 0));
+                        floorTile.transform.parent = this.GetComponent<Database>().levels[y].transform;
                         if (y < mGen.mainLevels - 1 && mGen.floorPresent[x, y + 1, z] == 0 && mGen.floorPresent[x, y, z] == 1)
                         {
-                            GameObject g2 = Instantiate(floorPrefab, new Vector3(px, pyUp, pz), Quaternion.Euler(-90, -90, 0));
-                            g2.transform.parent = this.GetComponent<Database>().levels[y + 1].transform;
+                            GameObject upperFloorTile = Instantiate(floorPrefab, new Vector3(px, pyUp, pz), Quaternion.Euler(-90, -90, 0));
+                            upperFloorTile.transform.parent = this.GetComponent<Database>().levels[y + 1].transform;
                         }
 
                         if (mGen.roomStart[roomNow].x == mGen.roomEnd[roomNow].x || mGen.roomStart[roomNow].y == mGen.roomEnd[roomNow].y) //room 1x1 or 1xN or Nx1
                         {
                             int tp = Random.Range(0, 3);
-                            g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[tp]);
+                            floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[tp]);
                         }
 
                         else
@@ -77,43 +77,43 @@ public class ItemsGenerator : MonoBehaviour
                             if (x > mGen.roomStart[roomNow].x && z > mGen.roomStart[roomNow].y && x < mGen.roomEnd[roomNow].x && z < mGen.roomEnd[roomNow].y)
                             { //Floor
                                 int tp = Random.Range(0, 3);
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[tp]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[tp]);
                             }
                             if (x == mGen.roomStart[roomNow].x && z > mGen.roomStart[roomNow].y && z < mGen.roomEnd[roomNow].y)
                             { //Wall W
                                 int tp = Random.Range(0, 2);
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[3 + tp]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[3 + tp]);
                             }
                             if (x == mGen.roomEnd[roomNow].x && z > mGen.roomStart[roomNow].y && z < mGen.roomEnd[roomNow].y)
                             { //Wall E
                                 int tp = Random.Range(0, 2);
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[5 + tp]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[5 + tp]);
                             }
                             if (z == mGen.roomStart[roomNow].y && x > mGen.roomStart[roomNow].x && x < mGen.roomEnd[roomNow].x)
                             { //Wall N
                                 int tp = Random.Range(0, 2);
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[7 + tp]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[7 + tp]);
                             }
                             if (z == mGen.roomEnd[roomNow].y && x > mGen.roomStart[roomNow].x && x < mGen.roomEnd[roomNow].x)
                             { //Wall S
                                 int tp = Random.Range(0, 2);
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[9 + tp]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[9 + tp]);
                             }
                             if (x == mGen.roomStart[roomNow].x && z == mGen.roomStart[roomNow].y)
                             {
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[11]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[11]);
                             }
                             if (x == mGen.roomEnd[roomNow].x && z == mGen.roomStart[roomNow].y)
                             {
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[12]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[12]);
                             }
                             if (x == mGen.roomStart[roomNow].x && z == mGen.roomEnd[roomNow].y)
                             {
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[13]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[13]);
                             }
                             if (x == mGen.roomEnd[roomNow].x && z == mGen.roomEnd[roomNow].y)
                             {
-                                g1.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[14]);
+                                floorTile.GetComponent<MeshRenderer>().material.SetTexture("Texture2D_36FCD54E", floorTexture[14]);
                             }
                         }
                     }
@@ -744,9 +744,9 @@ public class ItemsGenerator : MonoBehaviour
             {
                 for (int j = 0; j < numWp; j++)
                 {
-                    Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x + 1), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y + 1));
-                    Vector3 v1 = mGen.physVector(v);
-                    GameObject waypoint = Instantiate(waypointPrefab, v1, Quaternion.Euler(0, 0, 0));
+                    Vector3Int cell = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x + 1), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y + 1));
+                    Vector3 spawnPos = mGen.physVector(cell);
+                    GameObject waypoint = Instantiate(waypointPrefab, spawnPos, Quaternion.Euler(0, 0, 0));
                     waypoint.transform.parent = waypointsObject.transform;
                     GetComponent<Database>().EnemyWaypoints.Add(waypoint);
                     roomWaypoints.Add(waypoint);
@@ -758,9 +758,9 @@ public class ItemsGenerator : MonoBehaviour
             {
                 for (int j = 0; j < numEnemy; j++)
                 {
-                    Vector3Int v = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x + 1), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y + 1));
-                    Vector3 v1 = mGen.physVector(v);
-                    GameObject enemy = Instantiate(enemyPrefab, v1, Quaternion.Euler(0, 0, 0));
+                    Vector3Int cell = new Vector3Int(Random.Range(mGen.roomStart[i].x, mGen.roomEnd[i].x + 1), mGen.roomLevel[i], Random.Range(mGen.roomStart[i].y, mGen.roomEnd[i].y + 1));
+                    Vector3 spawnPos = mGen.physVector(cell);
+                    GameObject enemy = Instantiate(enemyPrefab, spawnPos, Quaternion.Euler(0, 0, 0));
                     enemy.GetComponent<Movement>().dBase = GetComponent<Database>();
                     enemy.GetComponent<EnemyMoves>().waypoints.AddRange(roomWaypoints);
                     player.GetComponent<PlayerMoves>().enemiesInRange.Add(enemy);

@@ -83,17 +83,17 @@ public class MapGenerator : MonoBehaviour
         if (roomsNumber < roomsMaxNumber)
         {
             Vector2Int[] side = { new Vector2Int(0, -1), new Vector2Int(0, 1), new Vector2Int(-1, 0), new Vector2Int(1, 0) };
-            int size1 = Random.Range(1, 5);
+            int forwardSize = Random.Range(1, 5);
             if (preferedForwardSize >= 0)
             {
-                size1 = preferedForwardSize;
+                forwardSize = preferedForwardSize;
             }
-            int size2 = Random.Range(1, 4);
+            int sideSize = Random.Range(1, 4);
             if (preferedSideSize >= 0)
             {
-                size2 = preferedSideSize;
+                sideSize = preferedSideSize;
             }
-            Vector2Int roomSizeRandom = new Vector2Int(size1, size2);
+            Vector2Int roomSizeRandom = new Vector2Int(forwardSize, sideSize);
             int entranceSide = Random.Range(0, 4);
             int entranceRandom = 0;
             if (entranceSide == 0 || entranceSide == 1)
@@ -358,18 +358,18 @@ public class MapGenerator : MonoBehaviour
             float prefferedHeight = roomEnd[oldRoomNum].y - roomStart[oldRoomNum].y;
             if (prefferedWidth >= 1f && prefferedHeight >= 1f)
             {
-                bool oldRoomAboveIsFree = false;
+                bool oldRoomAboveIsOccupied = false;
                 for (int i = roomStart[oldRoomNum].x; i <= roomEnd[oldRoomNum].x; i++)
                 {
                     for (int j = roomStart[oldRoomNum].y; j <= roomEnd[oldRoomNum].y; j++)
                     {
                         if (floorPresent[i, roomLevel[oldRoomNum] + 1, j] > 0)
                         {
-                            oldRoomAboveIsFree = true;
+                            oldRoomAboveIsOccupied = true;
                         }
                     }
                 }
-                if (!(oldRoomAboveIsFree))
+                if (!(oldRoomAboveIsOccupied))
                 {
                     Vector2Int randomPos = new Vector2Int(Random.Range(roomStart[oldRoomNum].x, roomEnd[oldRoomNum].x), Random.Range(roomStart[oldRoomNum].y, roomEnd[oldRoomNum].y));
                     if (!(randomPos == new Vector2Int(roomStart[oldRoomNum].x, roomStart[oldRoomNum].y) ||
