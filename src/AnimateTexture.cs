@@ -47,15 +47,15 @@ public class AnimateTexture : MonoBehaviour
             {
                 lastIndex += speed;
 
-                int new_I = (int)Mathf.Floor(lastIndex);
+                int frame = (int)Mathf.Floor(lastIndex);
                 {
-                    Vector2 new_X = new Vector2(0, 0);
-                    if (new_I > 0)
+                    Vector2 frameOffset = new Vector2(0, 0);
+                    if (frame > 0)
                     {
-                        new_X = new Vector2((float)new_I / framesCount, 0);
+                        frameOffset = new Vector2((float)frame / framesCount, 0);
                     }
                     iX = iX + 1;
-                    myRenderer.material.SetTextureOffset("_BaseMap", new_X);
+                    myRenderer.material.SetTextureOffset("_BaseMap", frameOffset);
                 }
             }
             else
@@ -76,8 +76,8 @@ public class AnimateTexture : MonoBehaviour
 
         if (overrideFrames > -1)
         {
-            Vector2 new_X2 = new Vector2((float)overrideFrames / framesCount, 0);
-            myRenderer.material.SetTextureOffset("_BaseMap", new_X2);
+            Vector2 overrideOffset = new Vector2((float)overrideFrames / framesCount, 0);
+            myRenderer.material.SetTextureOffset("_BaseMap", overrideOffset);
         }
     }
 }

@@ -60,7 +60,7 @@ public class BreakToPieces : MonoBehaviour
                 for (int i = 0; i < debrisNumber; i++)
                 {
                     Vector3 randDeb = new Vector3(Random.Range(0, debrisRandomOffset), Random.Range(0, debrisRandomOffset), Random.Range(0, debrisRandomOffset));
-                    GameObject newDeb = Instantiate(debrisObject, transform.position + debrisOffset + randDeb, Random.rotation);
+                    Instantiate(debrisObject, transform.position + debrisOffset + randDeb, Random.rotation);
                 }
             }
 

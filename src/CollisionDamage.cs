@@ -51,7 +51,7 @@ public class CollisionDamage : MonoBehaviour
             if (other.transform.root.gameObject.tag == "Player" || other.transform.root.gameObject.tag == "Enemy" || other.transform.root.gameObject.tag == "Friend" || other.transform.root.gameObject.tag == "NPC")
             {
                 other.transform.root.GetComponent<Movement>().hp -= damageNow;
-                GameObject blood = Instantiate(Ctrl.GetComponent<Database>().bloodEffect, other.contacts[0].point, Quaternion.LookRotation((other.transform.position - transform.position).normalized, Vector3.up));
+                Instantiate(Ctrl.GetComponent<Database>().bloodEffect, other.contacts[0].point, Quaternion.LookRotation((other.transform.position - transform.position).normalized, Vector3.up));
                 other.transform.root.GetComponent<Movement>().BloodSpill(40f, 2, (transform.position - other.transform.position).normalized);
                 other.transform.root.GetComponent<Movement>().CheckHealth();
 

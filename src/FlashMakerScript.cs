@@ -24,7 +24,6 @@ public class FlashMakerScript : MonoBehaviour {
                 col.transform.GetComponent<MeshRenderer>().material.SetVector("Vector3_343CD1E6", transform.position);
             }
             if (col.transform.GetComponent<MeshRenderer>().material.HasProperty("Vector1_90513977")) {
-                float light = col.transform.GetComponent<MeshRenderer>().material.GetFloat("Vector1_90513977");
                 col.transform.GetComponent<MeshRenderer>().material.SetFloat("Vector1_90513977", 1);
             }
             if (col.transform.GetComponent<MeshRenderer>().material.HasProperty("Boolean_CD6B6313")) {

@@ -178,10 +178,10 @@ public class ItemScript : MonoBehaviour
                 }
                 else
                 {
-                    Transform hips = itemOwner.transform.Find("Armature/Pelvis/Torso");
-                    transform.position = hips.position;
-                    transform.rotation = hips.rotation * Quaternion.Euler(-30, -90, 90);
-                    transform.parent = hips;
+                    Transform torso = itemOwner.transform.Find("Armature/Pelvis/Torso");
+                    transform.position = torso.position;
+                    transform.rotation = torso.rotation * Quaternion.Euler(-30, -90, 90);
+                    transform.parent = torso;
                     transform.localPosition += hangVector;
                 }
             }
@@ -198,10 +198,10 @@ public class ItemScript : MonoBehaviour
                 }
                 else
                 {
-                    Transform hips = itemOwner.transform.Find("Armature/Pelvis/Torso");
-                    transform.position = hips.position;
-                    transform.rotation = hips.rotation * Quaternion.Euler(0, -90, -90);
-                    transform.parent = hips;
+                    Transform torso = itemOwner.transform.Find("Armature/Pelvis/Torso");
+                    transform.position = torso.position;
+                    transform.rotation = torso.rotation * Quaternion.Euler(0, -90, -90);
+                    transform.parent = torso;
                     transform.localPosition += hangVector;
                 }
             }
@@ -228,10 +228,10 @@ public class ItemScript : MonoBehaviour
                 else
                 {
                     Visible(false);
-                    Transform hips = itemOwner.transform.Find("Armature/Pelvis/Torso");
-                    transform.position = hips.position;
-                    transform.rotation = hips.rotation * Quaternion.Euler(0, -90, -90);
-                    transform.parent = hips;
+                    Transform torso = itemOwner.transform.Find("Armature/Pelvis/Torso");
+                    transform.position = torso.position;
+                    transform.rotation = torso.rotation * Quaternion.Euler(0, -90, -90);
+                    transform.parent = torso;
                     transform.localPosition += hangVector;
                 }
             }

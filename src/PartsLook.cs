@@ -17,7 +17,7 @@ public class PartsLook : MonoBehaviour
     public Vector3 rotationDiffrence;
     public Vector3 bonusRotationDiffrence;
     public bool personRoot;
-    int fra = 100;
+    int shownFrame = 100;
 
     void Start()
     {
@@ -200,11 +200,11 @@ public class PartsLook : MonoBehaviour
             _directionsType = _simpleDirections2;
         }
 
-        int eightDirectionValue = GetDirectionVector(Camera.main.transform.position - transform.position, gameObject, _directionsType);
-        if (eightDirectionValue != fra)
+        int directionIndex = GetDirectionIndex(Camera.main.transform.position - transform.position, gameObject, _directionsType);
+        if (directionIndex != shownFrame)
         {
-            Plane.GetComponent<MeshRenderer>().material.SetTexture("_BaseMap", frames[eightDirectionValue]);
-            fra = eightDirectionValue;
+            Plane.GetComponent<MeshRenderer>().material.SetTexture("_BaseMap", frames[directionIndex]);
+            shownFrame = directionIndex;
         }
     }
 
@@ -216,17 +216,17 @@ public class PartsLook : MonoBehaviour
         }
     }
 
-    int GetDirectionVector(Vector3 direction, GameObject dirObj, Vector3[] _directionsType)
+    int GetDirectionIndex(Vector3 direction, GameObject dirObj, Vector3[] _directionsType)
     {
         int index = 0;
-        float crnt = Mathf.NegativeInfinity;
+        float bestDot = Mathf.NegativeInfinity;
         for (int i = 0; i < _directionsType.Length; i++)
         {
             float cos = Vector3.Dot(direction, transform.rotation * _directionsType[i]);
-            if (cos > crnt)
+            if (cos > bestDot)
             {
                 index = i;
-                crnt = cos;
+                bestDot = cos;
             }
         }
         return index;

@@ -64,16 +64,16 @@ public class ThrowItemScript : MonoBehaviour
     public bool Use()
     {
         //Item usado (lanzado en este caso)
-        GameObject go = GetComponent<ItemScript>().itemOwner;
+        GameObject owner = GetComponent<ItemScript>().itemOwner;
         GetComponent<ItemScript>().itemOwner = null;
-        go.GetComponent<Movement>().thirdSlot.Remove(gameObject);
+        owner.GetComponent<Movement>().thirdSlot.Remove(gameObject);
 
         //Soltar item
         GetComponent<Rigidbody>().isKinematic = false;
         GetComponent<Collider>().enabled = true;
         transform.position = transform.position + new Vector3(0, 1.5f, 0);
         //Lanzarlo hacia delante
-        GetComponent<Rigidbody>().AddForce((go.transform.forward + go.transform.up*upWardsAngle).normalized*(0.15f*go.GetComponent<PlayerMoves>().powerBar), ForceMode.Impulse );
+        GetComponent<Rigidbody>().AddForce((owner.transform.forward + owner.transform.up*upWardsAngle).normalized*(0.15f*owner.GetComponent<PlayerMoves>().powerBar), ForceMode.Impulse );
 
         //Si tiene la textura animada
         if(transform.GetChild(0) && transform.GetChild(0).GetComponent<AnimateTexture>())

@@ -24,8 +24,8 @@ public class collisionSound : MonoBehaviour
     {
         if(load == 0 && active && other.transform.GetComponent<HingeJoint>())
         {
-            float vel = other.transform.GetComponent<HingeJoint>().currentForce.magnitude;
-            audioS.volume = Mathf.Clamp(vel, 0, 1.5f);
+            float force = other.transform.GetComponent<HingeJoint>().currentForce.magnitude;
+            audioS.volume = Mathf.Clamp(force, 0, 1.5f);
             audioS.Play();
             load = timeToLoad;
         }

@@ -128,10 +128,10 @@ public class GunItemScript : MonoBehaviour {
                                 target = GetComponent<ItemScript>().itemOwner.transform.position + GetComponent<ItemScript>().itemOwner.transform.forward * 5 + new Vector3(0f, 2.5f, 0f);
                             }
                         }
-                        // hey is the horizontal angle between the owner's facing and the target.
+                        // angleToTarget is the horizontal angle between the owner's facing and the target.
                         // Shots only leave within 35 degrees of facing.
-                        float hey = Vector3.Angle(GetComponent<ItemScript>().itemOwner.transform.forward, (new Vector3(target.x, GetComponent<ItemScript>().itemOwner.transform.position.y, target.z) - GetComponent<ItemScript>().itemOwner.transform.position).normalized);
-                        if (ammoInMag > 0 && hey < 35f && hey > -35f) {
+                        float angleToTarget = Vector3.Angle(GetComponent<ItemScript>().itemOwner.transform.forward, (new Vector3(target.x, GetComponent<ItemScript>().itemOwner.transform.position.y, target.z) - GetComponent<ItemScript>().itemOwner.transform.position).normalized);
+                        if (ammoInMag > 0 && angleToTarget < 35f && angleToTarget > -35f) {
 
                             // One round is spent per pull, however large shotsAtOnce is.
                             GetComponent<ItemScript>().itemOwner.GetComponent<Movement>().usingItem = 1f;
@@ -141,7 +141,7 @@ public class GunItemScript : MonoBehaviour {
                             // is enabled.
                             if (transform.GetChild(0).GetComponent<MeshRenderer>().enabled) {
                                 if (muzzleFlash != null) {
-                                    GameObject gun = Instantiate(muzzleFlash, transform.position + transform.TransformDirection(gunTip) + transform.TransformDirection(new Vector3(1, 0, 0)), transform.rotation);
+                                    Instantiate(muzzleFlash, transform.position + transform.TransformDirection(gunTip) + transform.TransformDirection(new Vector3(1, 0, 0)), transform.rotation);
                                 }
                             }
                             // Sound sphere scaled to soundSize, placed 1 unit below the tip.
@@ -155,13 +155,13 @@ public class GunItemScript : MonoBehaviour {
                             // Runs shotsAtOnce times. With zero or less, no ray is cast and
                             // nothing is launched, but the round is still spent.
                             for (int i = 0; i <= shotsAtOnce - 1; i++) {
-                                LayerMask yourLayerMask = Ctrl.GetComponent<Database>().playerShootExLayers;
+                                LayerMask shootLayerMask = Ctrl.GetComponent<Database>().playerShootExLayers;
                                 if (GetComponent<ItemScript>().itemOwner.transform.tag != "Player") {
                                     if (GetComponent<ItemScript>().itemOwner.transform.tag == "Enemy") {
-                                        yourLayerMask = Ctrl.GetComponent<Database>().enemyShootExLayers;
+                                        shootLayerMask = Ctrl.GetComponent<Database>().enemyShootExLayers;
                                     }
                                     if (GetComponent<ItemScript>().itemOwner.transform.tag == "Friend") {
-                                        yourLayerMask = Ctrl.GetComponent<Database>().friendSeeExLayers;
+                                        shootLayerMask = Ctrl.GetComponent<Database>().friendSeeExLayers;
                                     }
                                 }
                                 // Spread adds up: each pellet jitters the previous pellet's
@@ -170,13 +170,13 @@ public class GunItemScript : MonoBehaviour {
                                 target += new Vector3(Random.Range(-inaccuracy, inaccuracy), Random.Range(-inaccuracy, inaccuracy), Random.Range(-inaccuracy, inaccuracy));
                                 RaycastHit hit;
                                 // The ray starts at the gun tip and is limited to range.
-                                if (Physics.Raycast(transform.position + transform.TransformDirection(gunTip), Vector3.Normalize(target - (transform.position + transform.TransformDirection(gunTip))), out hit, range, yourLayerMask)) {
+                                if (Physics.Raycast(transform.position + transform.TransformDirection(gunTip), Vector3.Normalize(target - (transform.position + transform.TransformDirection(gunTip))), out hit, range, shootLayerMask)) {
                                     // Tracers also show when the gun is not rendered but the fight
                                     // target is visible.
                                     if ((transform.GetChild(0).GetComponent<MeshRenderer>().enabled || (fightTarget != null && fightTarget.GetComponent<Movement>().isVisible))) {
                                         if (projectileLine != null) {
-                                            GameObject linePrefab = Instantiate(projectileLine);
-                                            LineRenderer line = linePrefab.GetComponent<LineRenderer>();
+                                            GameObject lineObject = Instantiate(projectileLine);
+                                            LineRenderer line = lineObject.GetComponent<LineRenderer>();
                                             line.SetPosition(0, transform.position + transform.TransformDirection(gunTip));
                                             line.SetPosition(1, hit.point);
                                         }
@@ -326,8 +326,8 @@ public class GunItemScript : MonoBehaviour {
                                     if (GetComponent<ItemScript>().itemType != "launcher") {
                                         if (transform.GetChild(0).GetComponent<MeshRenderer>().enabled) {
                                             if (projectileLine != null) {
-                                                GameObject linePrefab = Instantiate(projectileLine);
-                                                LineRenderer line = linePrefab.GetComponent<LineRenderer>();
+                                                GameObject lineObject = Instantiate(projectileLine);
+                                                LineRenderer line = lineObject.GetComponent<LineRenderer>();
                                                 line.SetPosition(0, transform.position + transform.TransformDirection(gunTip));
                                                 // The end point is measured from the gun's centre,
                                                 // not from the tip.
@@ -342,12 +342,12 @@ public class GunItemScript : MonoBehaviour {
                                 // facing, at impulse launchedItemPower.
                                 if (GetComponent<ItemScript>().itemType == "launcher") {
                                     if (GetComponent<ItemScript>().itemOwner != null) {
-                                        GameObject fr = GetComponent<ItemScript>().itemOwner;
-                                        GameObject gr = Instantiate(launchedItem, transform.position + transform.TransformDirection(gunTip) + fr.transform.forward * 0.2f, transform.rotation);
+                                        GameObject owner = GetComponent<ItemScript>().itemOwner;
+                                        GameObject launched = Instantiate(launchedItem, transform.position + transform.TransformDirection(gunTip) + owner.transform.forward * 0.2f, transform.rotation);
                                         // The Rigidbody must be non-kinematic, or the impulse has
                                         // no effect.
-                                        gr.GetComponent<Rigidbody>().isKinematic = false;
-                                        gr.GetComponent<Rigidbody>().AddForce((fr.transform.forward + fr.transform.up * 0.8f).normalized * launchedItemPower, ForceMode.Impulse);
+                                        launched.GetComponent<Rigidbody>().isKinematic = false;
+                                        launched.GetComponent<Rigidbody>().AddForce((owner.transform.forward + owner.transform.up * 0.8f).normalized * launchedItemPower, ForceMode.Impulse);
                                     }
                                 }
                             }
