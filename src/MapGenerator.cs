@@ -558,7 +558,7 @@ public class MapGenerator : MonoBehaviour
                         }
                         if (wallMapVertBasic[x, y, (int)Mathf.Floor(z / 2)] == 1)
                         {
-                            if (Random.Range(0, 2) == 0)
+                            if (Random.Range(0, 1) == 0)
                             {
                                 wallMapVertExpand[x, y, z] = 1;
                                 if (Mathf.Floor(z / 2) == z / 2)
@@ -633,7 +633,7 @@ public class MapGenerator : MonoBehaviour
                         }
                         if (wallMapHorBasic[(int)Mathf.Floor(x / 2), y, z] == 1)
                         {
-                            if (Random.Range(0, 2) == 0)
+                            if (Random.Range(0, 1) == 0)
                             {
                                 wallMapHorExpand[x, y, z] = 1;
                                 if (Mathf.Floor(x / 2) == x / 2)

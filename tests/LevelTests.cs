@@ -23,6 +23,10 @@ public class LevelTests : GameTest
         Assert.Equal(roomCells, floors.Count(f => f.GetComponent<MeshRenderer>().material.GetTexture("Texture2D_36FCD54E") != null));
         Assert.Contains(db.levels[0].GetComponentsInChildren<Transform>(), t => t.tag == "Wall");
         Assert.Equal(map.doorwayType.Count(t => t == 1), parts.Count(t => t.name == "Door(Clone)"));
+        // Each door stands in its doorway's gap: no wall half within a unit of it on its floor.
+        Vector3[] doors = parts.Where(t => t.name == "Door(Clone)").Select(t => t.position).ToArray();
+        Assert.DoesNotContain(parts.Where(t => t.name == "Wall(Clone)"), w => doors.Any(d => Mathf.Abs(w.position.y - d.y) < 0.01f
+            && new Vector2(w.position.x - d.x, w.position.z - d.z).magnitude < 1));
         Assert.Equal(map.stairsStart.Count, parts.Count(t => t.name == "Stairs(Clone)"));
 
         Assert.NotNull(db.player);
